@@ -1,0 +1,28 @@
+using settings = Welbetor.LS.CVPP.CVPPModel;
+
+namespace Welbetor.LS.CVPP.CVPPSchema
+{
+    public enum CorrectImageModeEnum
+    {
+        /// <summary>
+        /// Zero is the default value for each of these enums, so an unset field reads as None.
+        /// </summary>
+        None = 0,
+        Dark,
+        DarkAndShading
+    }
+
+    public enum GeometricCorrectionModeEnum
+    {
+        None = 0,
+        NearestNeighbor,
+        Bilinear
+    }
+
+    public enum ChannelRegistrationModeEnum
+    {
+        None = 0,
+        CompareBased,
+        OpticalGroup
+    }
+}

@@ -1,0 +1,117 @@
+using System;
+using System.Collections;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Ipc;
+using System.Runtime.Remoting.Lifetime;
+using System.Runtime.Serialization.Formatters;
+
+namespace Welbetor.LS.CVPP.MeasurementIPCModel
+{
+
+    public class IPCServerManager : IDisposable
+    {
+        ~IPCServerManager()
+        {
+            Dispose();
+        }
+
+        private IpcServerChannel servChannle;
+        public IpcServerChannel ServChannle
+        {
+            get
+            {
+                return servChannle;
+            }
+            set
+            {
+                servChannle = value;
+            }
+        }
+
+        private ClassRefObject refObject = null;
+        public ClassRefObject RefObject
+        {
+            get
+            {
+                return refObject;
+            }
+            set
+            {
+                refObject = value;
+            }
+        }
+
+
+        public bool CreateServer(ref ClassRefObject refObject)
+        {
+            return CreateServer(GUIDGetter.GetGUIDFromThisAssembly(), ref refObject);
+        }
+
+        public bool CreateServer(string name, ref ClassRefObject refObject)
+        {
+
+            Dispose();
+
+            try
+            {
+
+                LifetimeServices.LeaseTime = TimeSpan.Zero;
+                LifetimeServices.RenewOnCallTime = TimeSpan.Zero;
+                Hashtable properties = new Hashtable();
+                properties.Add("name", name);
+                properties.Add("portName", name);
+                properties.Add("exclusiveAddressUse", false);
+                var BinaryServerFormatterSinkProvider = new BinaryServerFormatterSinkProvider();
+                BinaryServerFormatterSinkProvider.TypeFilterLevel = TypeFilterLevel.Low;
+                servChannle = new IpcServerChannel(properties, BinaryServerFormatterSinkProvider);
+                ChannelServices.RegisterChannel(servChannle, false);
+                var type = refObject.GetType();
+                this.RefObject = refObject;
+                RemotingServices.Marshal(this.refObject, type.Name, type);
+
+                GC.KeepAlive(this.refObject);
+                GC.KeepAlive(servChannle);
+
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                if (servChannle != null)
+                {
+                    ChannelServices.UnregisterChannel(servChannle);
+                    servChannle = null;
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+            try
+            {
+                if (refObject != null)
+                {
+                    refObject.Dispose();
+                    refObject = null;
+
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+            GC.SuppressFinalize(this);
+
+        }
+
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Welbetor.LS.CVPP.MeasurementIPCModel
+{
+    [Serializable]
+    public class RefObjErrorException : Exception
+    {
+        public RefObjErrorException() : base() { }
+    }
+}
