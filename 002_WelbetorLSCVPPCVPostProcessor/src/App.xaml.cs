@@ -132,7 +132,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
                     // stay read-only in the user folder.
                     ResetReadOnlyAttributes(EnvironmentModel.TemplatePostProcessParameterPath);
 
-                    Logger.Instance.Write(Logger.Level.Information, "Copy file:" + sourcePath + "," + EnvironmentModel.TemplatePostProcessParameterPath);
+                    Logger.Instance.Write(Logger.Level.Info, "Copy file:" + sourcePath + "," + EnvironmentModel.TemplatePostProcessParameterPath);
                 }
             } catch (Exception ex) {
                 // ユーザフォルダ等に書込みができない場合テンプレートファイルのコピー処理でエラー発生
@@ -162,13 +162,13 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
             startupModel.WindowController.LogAccessWrapper = startupModel.ApplicationModel.LogAccessWrapper;
 
 
-            startupModel.ApplicationModel.LogAccessWrapper.WriteLog(Logger.Level.Information, "Start Application", "");
+            startupModel.ApplicationModel.LogAccessWrapper.WriteLog(Logger.Level.Info, "Start Application", "");
 
             //--起動処理
             string errorMsg;
             bool result = StartupApplication(startupModel, out errorMsg);
             if (result) {
-                startupModel.ApplicationModel.LogAccessWrapper.WriteLog(Logger.Level.Information, "Initialization completed", "");
+                startupModel.ApplicationModel.LogAccessWrapper.WriteLog(Logger.Level.Info, "Initialization completed", "");
             } else {
                 startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Error, errorMsg);
                 MessageBox.Show(MessageResource.APP_Startup_Error, VersionInfoCollecter.AssemblyTitle, MessageBoxButton.OK, MessageBoxImage.Error);
@@ -190,11 +190,11 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
             ApplicationModel appModel = model.ApplicationModel;
             ApplicationSetting appSetting = appModel.ApplicationSetting;
             try {
-                startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Information, "Start Controller");
+                startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Start Controller");
                 //--コントローラにモデルをセットする
                 startupModel.MainController.SetModel(appModel, model.IPCServer);
 
-                startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Information, "Read Default Post-Process Paramter");
+                startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Read Default Post-Process Paramter");
                 // A failed default post-process read clears the default and warns, but startup
                 // continues.
                 if (!startupModel.MainController.ReadDefaultPostParamter(appSetting.JobControllerParameter.DefaultPostProcessPath)) {
@@ -203,10 +203,10 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
                 }
 
 
-                startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Information, "Show Task Tray");
+                startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Show Task Tray");
                 startupModel.WindowController.ShowTaskTray();
 
-                startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Information, "Initialize Commands");
+                startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Initialize Commands");
                 CommandBinder.SetCommand(startupModel);   //-- コントローラと画面中のコントロールをひも付ける。
 
                 //-- 分析デバイスとの通信を開始する。
@@ -215,7 +215,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
                 }
 
 
-                startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Information, "Start IPC Server");
+                startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Start IPC Server");
                 // A false result is turned into an exception, so the catch returns false with its
                 // text as errorMsg.
                 result = StartupIPCServer();
@@ -329,13 +329,13 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
 
 
                 if (setting != null) {
-                    startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Information, "Write Application Setting File");
+                    startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Write Application Setting File");
                     setting.Save(EnvironmentModel.ApplicationSettingFilePath);
                 }
 
                 // If the try block fails, APP_END is logged together with the exception from the
                 // catch.
-                startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Information, MessageResource.APP_END);
+                startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Info, MessageResource.APP_END);
             } catch (Exception ex) {
                 startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(MessageResource.APP_END, ex);
             }
@@ -348,10 +348,10 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
         /// </summary>
         void ExitApplication() {
             // Shutdown order: IPC server, then windows, then the mutex manager last.
-            startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Information, "Exit IPC Server");
+            startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Exit IPC Server");
             ExitIPCServer();
 
-            startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Information, "Exit Window");
+            startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Exit Window");
             ExitWindow();
 
             ExitMutexManager();
@@ -465,9 +465,9 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
             // Only an explicit true counts as continue; false or null shuts down with exit code
             // -1.
             if (errDialog.ShowDialog() == true) {
-                Logger.Instance.Write(Logger.Level.Information, MessageResource.DIALOG_RESULT_CONTINUE_SELECTED);
+                Logger.Instance.Write(Logger.Level.Info, MessageResource.DIALOG_RESULT_CONTINUE_SELECTED);
             } else {
-                Logger.Instance.Write(Logger.Level.Information, MessageResource.DIALOG_RESULT_ABORT_SELECTED);
+                Logger.Instance.Write(Logger.Level.Info, MessageResource.DIALOG_RESULT_ABORT_SELECTED);
                 Application.Current.Shutdown(-1);
             }
         }

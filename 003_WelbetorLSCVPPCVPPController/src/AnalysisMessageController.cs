@@ -634,7 +634,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     LogAccessWrapper.WriteLog(Logger.Level.Info, NOTIFICATION, $"The analysis completed.(LogonUser={amr.LogonUser})");
                     break;
                 case "Discontinued":
-                    LogAccessWrapper.WriteLog(Logger.Level.Warn, NOTIFICATION, $"The analysis was canceled by user.(LogonUser={amr.LogonUser})");
+                    LogAccessWrapper.WriteLog(Logger.Level.WARN, NOTIFICATION, $"The analysis was canceled by user.(LogonUser={amr.LogonUser})");
                     break;
                 case "Error":
                     LogAccessWrapper.WriteLog(Logger.Level.Error, NOTIFICATION, $"The error occurred on the analysis.(LogonUser={amr.LogonUser})");

@@ -10,7 +10,7 @@ using Welbetor.LS.CVPP.CVPPModel.Command;
 using Welbetor.LS.CVPP.CVPPModel.CommandBase;
 using Welbetor.LS.CVPP.CVPPSchema;
 using Welbetor.LS.CVPP.CVPPUtil;
-using Welbetor.LS.CVPP.CVPPUtil.Logger;
+using static Welbetor.LS.CVPP.CVPPUtil.Logger;
 using Welbetor.LS.CVPP.MeasurementIPCModel;
 using Welbetor.LS.ICT.AccessModel;
 #endregion
@@ -87,7 +87,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             else
             {
                 
-                LogAccessWrapper.WriteLog(Logger.Level.Warn, CVPPModel.MessageResource.App_Working_Cancel_Exit, null);
+                LogAccessWrapper.WriteLog(Logger.Level.WARN, CVPPModel.MessageResource.App_Working_Cancel_Exit, null);
             }
         }
 

@@ -480,7 +480,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     this.workThread.Start();
                 }
 
-                this.LogAccessWrapper.WriteLog(Logger.Level.INFO, MessageResource.Start_Post_Process_Engine, "");
+                this.LogAccessWrapper.WriteLog(Logger.Level.Info, MessageResource.Start_Post_Process_Engine, "");
             }
             else
             {
@@ -657,8 +657,8 @@ namespace Welbetor.LS.CVPP.CVPPController
         /// <param name="target">実行対象</param>
         private void ExecuteJob(TargetFolder target)
         {
-            LogAccessWrapper.WriteLogView(Logger.Level.INFO, "Start Post-Process", target.Path);
-            LogAccessWrapper.WriteLogFile(Logger.Level.INFO, "Start Post-Process", target.Key + "," + target.Path);
+            LogAccessWrapper.WriteLogView(Logger.Level.Info, "Start Post-Process", target.Path);
+            LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Start Post-Process", target.Key + "," + target.Path);
 
             var startTrigger = CommandBase.Instance.GetAppSetting().EventTrigger.StartJobTrigger;
 
@@ -689,7 +689,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                 //Post-Process作成
                 string filepath = Path.Combine(target.Path, PostProcess.File_Name);
                 this.ProgressChange(progress_0_1, "Load Post-Process");
-                this.LogAccessWrapper.WriteLogFile(Logger.Level.INFO, "Load Post-Process", filepath);
+                this.LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Load Post-Process", filepath);
                 // The loaded object replaces the default one. If Load throws, the default built
                 // above is what the error path saves and reports.
                 postProcess = PostProcess.Load(filepath, false);
@@ -706,7 +706,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                 if (checkDiskSpace)
                 {
                     // A shortage throws, so the job is recorded as Error before any action runs.
-                    var uncResult = DiskChecker.IsWriteData(postProcess.InputPath, postProcess.OutputPath, diskMarginMB, BTSDataUtil.GetMeasurementDataSizeMB);
+                    var uncResult = DiskChecker.IsWriteData(postProcess.InputPath, postProcess.OutputPath, diskMarginMB, DiskChecker.GetFolderMB);
 
                     postProcess.AddLog(LogLevelEnum.Info, "Input data size ", uncResult.InputDataMB.ToString("0.00") + " MB");
                     postProcess.AddLog(LogLevelEnum.Info, "Output disk space ", uncResult.FreeSpaceMB.ToString("0.00") + " MB");
@@ -809,7 +809,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                 this.UpdateWorkItemAction(workingItem);
             }
 
-            var logLevel = Logger.Level.INFO;
+            var logLevel = Logger.Level.Info;
             if (postProcess.Status == StatusEnum.Error || postProcess.Status == StatusEnum.Abort)
             {
                 logLevel = Logger.Level.WARN;
@@ -839,7 +839,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             {
                 string filepath = Path.Combine(dir , PostProcess.File_Name);
                 data.AddLog(LogLevelEnum.Info, "Save Post-Process", filepath);
-                this.LogAccessWrapper.WriteLogFile(Logger.Level.INFO, "Save Post-Process", filepath);
+                this.LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Save Post-Process", filepath);
                 data.Save(filepath);
             }
         }
@@ -861,7 +861,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                 string fileName = timeStamp + "_" + inputDir.Name + extension;
                 string filepath = Path.Combine(EnvironmentModel.LogFolderPath, Path.Combine(y, fileName));
 
-                this.LogAccessWrapper.WriteLogFile(Logger.Level.INFO, "Save Post-Process(Log)", fileName);
+                this.LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Save Post-Process(Log)", fileName);
 
                 postProcess.Save(filepath);
                 CommandBase.Instance.AddPostProcessLog(filepath);
@@ -888,7 +888,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             {
                 string moveAction = postProcess.PostProcessActionList.MoveAction.ActionText;
 
-                LogAccessWrapper.WriteLog(Logger.Level.INFO, "Start " + moveAction, "");
+                LogAccessWrapper.WriteLog(Logger.Level.Info, "Start " + moveAction, "");
                 this.ProgressChange(progressOffset, "Start " + moveAction);
 
                 // In copy mode the whole output folder is deleted beforehand.
@@ -898,7 +898,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     if (RemoveFileInOutputFolder(postProcess.OutputPath))
                     {
                         postProcess.AddLog(LogLevelEnum.Info, "Copy", MessageResource.Removed_Output_Folder);
-                        LogAccessWrapper.WriteLogFile(Logger.Level.INFO, "Copy", MessageResource.Removed_Output_Folder);
+                        LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Copy", MessageResource.Removed_Output_Folder);
                     }
                 }
 
@@ -917,7 +917,7 @@ namespace Welbetor.LS.CVPP.CVPPController
 
                 postProcess.PostProcessActionList.MoveAction.EndTime = DateTime.Now;
 
-                var logLevel = Logger.Level.INFO;
+                var logLevel = Logger.Level.Info;
                 var status = postProcess.PostProcessActionList.MoveAction.Status;
                 if (status == StatusEnum.Error || status == StatusEnum.Abort)
                 {
@@ -1616,7 +1616,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     // The output path is converted to its UNC name, and both the check and the
                     // registration use that form.
                     string destPath = Win32Wrapper.GetUniversalName(postProcess.OutputPath);
-                    LogAccessWrapper.WriteLogFile(Logger.Level.INFO, action.ActionText, $"The UNC name of the destination path=\"{destPath}\"");
+                    LogAccessWrapper.WriteLogFile(Logger.Level.Info, action.ActionText, $"The UNC name of the destination path=\"{destPath}\"");
                     CLDataRegistrationResult checkResult = agentClient.CheckDataRegistration(destPath, action.ServerHostName, action.LogonUserName);
 
                     // The session details are read only in the mismatch messages.

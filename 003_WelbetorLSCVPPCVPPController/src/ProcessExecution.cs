@@ -86,7 +86,7 @@ namespace Welbetor.LS.CVPP.CVPPController {
         public bool StartTrigger(TriggerKindsEnum triggerKind, JobTrigger jobTrigger, string targetPath) {
           
             bool ret = false;
-            Logger.Level level = Logger.Level.Trace;
+            Logger.Level level = Logger.Level.TRACE;
             string argument = "";
             string errMg = "";
 

@@ -346,10 +346,10 @@ namespace Welbetor.LS.CVPP.CVPPController
         private void WriteFile(string path, string postProcessName, PostProcess postProcess, PostProcessParameter parameter)
         {
             string parameterFile = System.IO.Path.Combine(path, postProcess.ParameterPath);
-            LogAccessWrapper.WriteLogFile(Logger.Level.DEBUG, this.GetType().Name, "Write PostProcessParameter:" + parameterFile);
+            LogAccessWrapper.WriteLogFile(Logger.Level.Debug, this.GetType().Name, "Write PostProcessParameter:" + parameterFile);
             parameter.Save(parameterFile);
             string postProcessFile = System.IO.Path.Combine(path, postProcessName);
-            LogAccessWrapper.WriteLogFile(Logger.Level.DEBUG, this.GetType().Name, "Write PostProcess:" + postProcessFile);
+            LogAccessWrapper.WriteLogFile(Logger.Level.Debug, this.GetType().Name, "Write PostProcess:" + postProcessFile);
             postProcess.Save(postProcessFile);
         }
 

@@ -1,6 +1,6 @@
 using Welbetor.LS.CVPP.CVPPModel;
 using Welbetor.LS.CVPP.CVPPSchema;
-using Welbetor.LS.CVPP.CVPPUtil.Logger;
+using static Welbetor.LS.CVPP.CVPPUtil.Logger;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -139,7 +139,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
                 PostProcessListWorkItemViewModel postProcessListItem = new PostProcessListWorkItemViewModel(target, ex);
                 Application.Current.Dispatcher.BeginInvoke(addItem, postProcessListItem);
 
-                WindowController.Instance.LogAccessWrapper.WriteLogFile(Level.ERR, $"Error file:{target.Path}", ex.ToString());
+                WindowController.Instance.LogAccessWrapper.WriteLogFile(Level.Error, $"Error file:{target.Path}", ex.ToString());
             }
         }
 
@@ -205,7 +205,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
                             {
                                 workItem.ReadItem(obj, ex);
 
-                                WindowController.Instance.LogAccessWrapper.WriteLogFile(Level.ERR, $"Error file:{obj.Path}", ex.ToString());
+                                WindowController.Instance.LogAccessWrapper.WriteLogFile(Level.Error, $"Error file:{obj.Path}", ex.ToString());
                             }
                             break;
                         }

@@ -9,7 +9,7 @@ namespace Welbetor.LS.CVPP.MeasurementIPCModel
     {
         public ClassRefObject GetClassRefObject_FromServer(string serverName, Type refObjectType)
         {
-            var clientChannel = new IpcClientChannel($"{serverName}_client", null);
+            var clientChannel = new IpcClientChannel($"{serverName}_client", new BinaryClientFormatterSinkProvider());
             try
             {
 

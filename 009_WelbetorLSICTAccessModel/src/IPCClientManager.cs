@@ -14,7 +14,7 @@ namespace Welbetor.LS.ICT.AccessModel
         {
             // The channel is registered only for this lookup and removed in finally; registering
             // the same name twice would otherwise throw on the next call.
-            IpcClientChannel channel = new IpcClientChannel(serverName + "_client", null);
+            IpcClientChannel channel = new IpcClientChannel(serverName + "_client", new BinaryClientFormatterSinkProvider());
             try
             {
                 //チャネルの登録・・適切な登録名をつけること

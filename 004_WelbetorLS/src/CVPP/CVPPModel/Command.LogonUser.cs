@@ -1,6 +1,6 @@
 using Welbetor.LS.CVPP.CVPPSchema;
 using Welbetor.LS.CVPP.MeasurementIPCModel;
-using Welbetor.LS.CVPP.CVPPUtil.Logger;
+using static Welbetor.LS.CVPP.CVPPUtil.Logger;
 
 namespace Welbetor.LS.CVPP.CVPPModel
 {

@@ -1,7 +1,7 @@
 using System;
 using Welbetor.LS.CVPP.CVPPSchema;
 using Welbetor.LS.CVPP.MeasurementIPCModel;
-using Welbetor.LS.CVPP.CVPPUtil.Logger;
+using static Welbetor.LS.CVPP.CVPPUtil.Logger;
 using Logger = Welbetor.LS.CVPP.CVPPUtil.Logger;
 
 namespace Welbetor.LS.CVPP.CVPPModel
