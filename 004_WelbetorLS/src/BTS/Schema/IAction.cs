@@ -21,4 +21,10 @@ namespace Welbetor.LS.BTS.Schema {
         [XmlIgnore]
         int[] ChList { get; }
     }
+
+    /// <summary>
+    /// 画像取得アクションのインターフェース
+    /// </summary>
+    public interface IActionAcquire : IHaveChannelAction {
+    }
 }

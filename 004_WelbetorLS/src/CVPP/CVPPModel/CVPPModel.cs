@@ -11,7 +11,6 @@ using Welbetor.LS.BTS.Schema;
 using Welbetor.LS.CVPP.CVPPSchema;
 using settings = Welbetor.LS.CVPP.CVPPModel;
 using Welbetor.LS.CVPP.CVPPUtil;
-using LOG_LEVEL = MeasurementIPCModel.Enums.LOG_LEVEL;
 
 namespace Welbetor.LS.CVPP.CVPPModel {
 
@@ -231,6 +230,21 @@ namespace Welbetor.LS.CVPP.CVPPModel {
         /// 解析アプリ：通知ソフトから判定アプリへのメッセージ時に使用します
         /// </summary>
         A,
+    }
+
+    /// <summary>
+    /// 通知メッセージのData値。応答結果(NormalEnd, WarnEnd, ERROR)と分析状態(WaitingForStartAnalysis～Cancel)です。
+    /// </summary>
+    public enum AnalysisMessageData {
+        NormalEnd = 0,
+        WarnEnd = 1,
+        ERROR = 2,
+        WaitingForStartAnalysis = 10,
+        WaitingForData = 11,
+        StartedAnalysis = 12,
+        FinishedAnalysis = 13,
+        Error = 14,
+        Cancel = 15,
     }
 
     /// <summary>

@@ -25,4 +25,16 @@ namespace Welbetor.LS.CVPP.CVPPSchema
         CompareBased,
         OpticalGroup
     }
+
+    /// <summary>
+    /// Settings of the image correction; the enum names are passed to the correction tool.
+    /// </summary>
+    [System.Serializable]
+    public class CorrectionParameter
+    {
+        public CorrectImageModeEnum CorrectImageMode { get; set; }
+        public GeometricCorrectionModeEnum GeometricCorrectionMode { get; set; }
+        public ChannelRegistrationModeEnum ChannelRegistrationMode { get; set; }
+        public bool CorrectCrosstalk { get; set; }
+    }
 }
