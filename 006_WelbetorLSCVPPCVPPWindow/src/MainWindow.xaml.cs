@@ -443,12 +443,13 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         }
 
         /// <summary>
-        /// Both On and Off items share this handler and read the mode from the view model; the
-        /// backend is called only when it differs, so echoes from Instance_ChangeSuspendModeEvent
-        /// do not loop.
+        /// Both On (Stop) and Off (BackgroundPriority) items share this handler; the item's Tag is
+        /// written to the view model, and the backend is called only when it differs, so echoes
+        /// from Instance_ChangeSuspendModeEvent do not loop.
         /// </summary>
         private void SuspendModeMenuItem_Checked(object sender, RoutedEventArgs e)
         {
+            ViewModel.SuspendMode = (SuspendMode)((MenuItem)sender).Tag;
             if (CommandBase.Instance.GetSuspendMode() != ViewModel.SuspendMode)
             {
                 CommandBase.Instance.SetSuspendMode(ViewModel.SuspendMode);

@@ -78,12 +78,12 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         /// </summary>
         private Dictionary<AppStatus, System.Windows.Media.Brush> statusBrush = new Dictionary<AppStatus, System.Windows.Media.Brush>()
         {
-            {AppStatus.STOP, Brushes.Black},
-            {AppStatus.RUN, Brushes.Blue},
-            {AppStatus.NEW_FILE_ARRIVED, Brushes.Goldenrod},
-            {AppStatus.SUSPEND, Brushes.ForestGreen},
-            {AppStatus.FAIL, Brushes.Red},
-            {AppStatus.AnalysisDeviceSettings, Brushes.Gray},
+            {AppStatus.Stop, Brushes.Black},
+            {AppStatus.Waiting, Brushes.Blue},
+            {AppStatus.Processing, Brushes.Goldenrod},
+            {AppStatus.Pause, Brushes.ForestGreen},
+            {AppStatus.Processing_Background, Brushes.Goldenrod},
+            {AppStatus.None, Brushes.Gray},
         };
         private AppStatus appStatus;
         public AppStatus AppStatus
@@ -227,12 +227,12 @@ namespace Welbetor.LS.CVPP.CVPPWindow
 
         public Boolean IsEnableBackgroundMode
         {
-            get { return this.SuspendMode != MeasurementIPCModel.SuspendMode.BackgrondEnding && this.IsUsingBackgroundMode; }
+            get { return this.SuspendMode != MeasurementIPCModel.SuspendMode.BackgroundPriority && this.IsUsingBackgroundMode; }
         }
 
         public Boolean IsEnableStopMode
         {
-            get { return this.SuspendMode != MeasurementIPCModel.SuspendMode.StopEnding; }
+            get { return this.SuspendMode != MeasurementIPCModel.SuspendMode.Stop; }
         }
 
         private bool verifyFiles=true;
@@ -255,7 +255,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
 
         public Boolean IsEnableAnalysisDeviceEdit
         {
-            get { return this.AppStatus == CVPPModel.AppStatus.AnalysisDeviceSettings; }
+            get { return this.AppStatus == CVPPModel.AppStatus.None; }
         }
 
 

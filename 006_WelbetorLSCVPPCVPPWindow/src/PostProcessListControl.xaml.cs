@@ -104,7 +104,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
                             if (item != null)
                             {
                                 item.IsWorking = true;
-                                item.PostProcess.Status = StatusEnum.WORKING;
+                                item.PostProcess.Status = StatusEnum.Working;
                                 item.ViewMessage = true;
                                 item.Message = workingItem.Message;
                                 item.ProgressValue = workingItem.ProgressValue;
@@ -248,11 +248,11 @@ namespace Welbetor.LS.CVPP.CVPPWindow
                     if (listItem != null)
                     {
                         // Replaces the item's PostProcess with the finished instance. The message
-                        // stays visible only for FAIL, and an empty error message keeps the
+                        // stays visible only for Error, and an empty error message keeps the
                         // previous text.
                         listItem.PostProcess = obj;
                         listItem.IsWorking = false;
-                        listItem.ViewMessage = obj.Status == StatusEnum.FAIL;
+                        listItem.ViewMessage = obj.Status == StatusEnum.Error;
                         if (obj.LastErrorMessage != null && obj.LastErrorMessage != "")
                         {
                             listItem.Message = obj.LastErrorMessage;

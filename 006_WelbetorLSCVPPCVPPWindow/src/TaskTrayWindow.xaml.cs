@@ -204,15 +204,15 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             // Any previous blink timer is disposed first, so at most one timer advances
             // iconCounter. tempStatus tells the timer handler which frame sequence to use.
             tempStatus = newStatus;
-            if (newStatus == AppStatus.Idle)
+            if (newStatus == AppStatus.Waiting)
             {
                 notifyIcon.Icon = iconDic[idleIconName];
             }
-            else if (newStatus == AppStatus.Suspend)
+            else if (newStatus == AppStatus.Pause)
             {
                 notifyIcon.Icon = iconDic[suspendIconName];
             }
-            else if (newStatus == AppStatus.Busy)
+            else if (newStatus == AppStatus.Processing)
             {
                 notifyIcon.Icon = iconDic[busyIconNames[0]];
                 // Frame 0 is shown now, so the first tick shows frame 1. At 1000 ms per tick, a
@@ -227,7 +227,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
                 iconTimer.Elapsed += IconTimer_Elapsed;
                 iconTimer.Start();
             }
-            else if (newStatus == AppStatus.BusyBack)
+            else if (newStatus == AppStatus.Processing_Background)
             {
                 notifyIcon.Icon = iconDic[busy_backIconNames[0]];
                 iconCounter = 1;
@@ -257,7 +257,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         /// </summary>
         private void IconTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            var names = (tempStatus == AppStatus.Busy) ? busyIconNames : busy_backIconNames;
+            var names = (tempStatus == AppStatus.Processing) ? busyIconNames : busy_backIconNames;
             // iconCounter runs past the last index and wraps here. For four frames the shown
             // indexes go 1, 2, 3, 0, 1 and so on.
             if (iconCounter >= names.Length)

@@ -1,0 +1,20 @@
+using System.Windows;
+using Welbetor.LS.CVPP.CVPPUtil;
+
+namespace Welbetor.LS.CVPP.CVPPWindow
+{
+    /// <summary>
+    /// アプリケーションの情報を表示します。
+    /// </summary>
+    public partial class AboutDialog : Window
+    {
+        public AboutDialog()
+        {
+            InitializeComponent();
+
+            this.titleText.Text = VersionInfoCollecter.AssemblyTitle;
+            this.productText.Text = VersionInfoCollecter.AssemblyProduct;
+            this.versionText.Text = "Version " + VersionInfoCollecter.AssemblyVersion;
+        }
+    }
+}
