@@ -562,12 +562,12 @@ namespace Welbetor.LS.CVPP.CVPPController
             mm.ReceiveResponse();
             switch (amr.Data)
             {
-                case (int)AMessageResult.Data.NormalEnd:
+                case (int)AnalysisMessageData.NormalEnd:
                     #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.A_分析機能起動機能シーケンス._3
                     ReplyOK(mm.Serial, new string[][] { amr.IncidentValues });
                     #endregion 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.A_分析機能起動機能シーケンス._3
                     break;
-                case (int)AMessageResult.Data.ERROR:
+                case (int)AnalysisMessageData.ERROR:
                     #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.A_分析機能起動機能シーケンス._4
                     ReplyError(amr, RECEIVE_ERROR);
                     #endregion 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.A_分析機能起動機能シーケンス._4
@@ -585,7 +585,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             switch (amr.Data)
             {
                 #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.A_分析機能起動機能シーケンス._6
-                case (int)AMessageResult.Data.NormalEnd:
+                case (int)AnalysisMessageData.NormalEnd:
                     #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.A_分析機能起動機能シーケンス._7
                     if (mm.CollectedAllNotification)
                         ReplyOK(mm.Serial, mm.IncidentValues);
@@ -594,7 +594,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     #endregion 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.A_分析機能起動機能シーケンス._7
                     break;
                 #endregion 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.A_分析機能起動機能シーケンス._6
-                case (int)AMessageResult.Data.ERROR:
+                case (int)AnalysisMessageData.ERROR:
                     ReplyError(amr, RECEIVE_ERROR);
                     break;
                 default:
@@ -607,7 +607,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             switch (amr.Data)
             {
                 #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.A_分析機能起動機能シーケンス._8
-                case (int)AMessageResult.Data.NormalEnd:
+                case (int)AnalysisMessageData.NormalEnd:
                     MessageManager mm = mmanager[amr.Serial];
                     mm.AddNoticationResponse(amr);
                     if (mm.CollectedAllNotification)
@@ -616,7 +616,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                         ResetTimer(mm, mm.ReceiveTimeout);
                     break;
                 #endregion 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.A_分析機能起動機能シーケンス._8
-                case (int)AMessageResult.Data.ERROR:
+                case (int)AnalysisMessageData.ERROR:
                     ReplyError(amr, RECEIVE_ERROR);
                     break;
                 default:
@@ -655,7 +655,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             switch (amr.Data)
             {
                 #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.A_分析機能起動機能シーケンス._19
-                case (int)AMessageResult.Data.NormalEnd:
+                case (int)AnalysisMessageData.NormalEnd:
                     #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.A_分析機能起動機能シーケンス._20
                     if (mm.CollectedAllNotification)
                         ReplyOK(mm.Serial, mm.IncidentValues);
@@ -664,7 +664,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     #endregion 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.A_分析機能起動機能シーケンス._20
                     break;
                 #endregion 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.A_分析機能起動機能シーケンス._19
-                case (int)AMessageResult.Data.ERROR:
+                case (int)AnalysisMessageData.ERROR:
                     ReplyError(amr, RECEIVE_ERROR);
                     break;
                 default:
@@ -677,8 +677,8 @@ namespace Welbetor.LS.CVPP.CVPPController
         {
             switch (amr.Data)
             {
-                case (int)AMessageResult.Data.NormalEnd:
-                case (int)AMessageResult.Data.WarnEnd:
+                case (int)AnalysisMessageData.NormalEnd:
+                case (int)AnalysisMessageData.WarnEnd:
                     MessageManager mm = mmanager[amr.Serial];
                     mm.AddNoticationResponse(amr);
                     if (mm.CollectedAllNotification)
@@ -688,7 +688,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     else
                         ResetTimer(mm, mm.ReceiveTimeout);
                     break;
-                case (int)AMessageResult.Data.ERROR:
+                case (int)AnalysisMessageData.ERROR:
                     ReplyError(amr, RECEIVE_ERROR);
                     break;
                 default:
@@ -704,13 +704,13 @@ namespace Welbetor.LS.CVPP.CVPPController
             switch (amr.Data)
             {
                 #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.C_分析機能実行機能シーケンス._3
-                case (int)AMessageResult.Data.NormalEnd:
+                case (int)AnalysisMessageData.NormalEnd:
                     #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.C_分析機能実行機能シーケンス._4
                     ReplyOK(mm.Serial, mm.IncidentValues);
                     #endregion 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.C_分析機能実行機能シーケンス._4
                     break;
                 #endregion 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.C_分析機能実行機能シーケンス._3
-                case (int)AMessageResult.Data.ERROR:
+                case (int)AnalysisMessageData.ERROR:
                     ReplyError(amr, RECEIVE_ERROR);
                     break;
                 default:
@@ -728,7 +728,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             switch (amr.Data)
             {
                 #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.C_分析機能実行機能シーケンス._6
-                case (int)AMessageResult.Data.WaitingForStartAnalysis:
+                case (int)AnalysisMessageData.WaitingForStartAnalysis:
                     {
                         LogAccessWrapper.WriteLogFile(Logger.Level.Info, NOTIFICATION, $"Waiting for starting analysis." + MakeAnalysisDataStr(amr));
                     }
@@ -736,14 +736,14 @@ namespace Welbetor.LS.CVPP.CVPPController
 
                 #endregion 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.C_分析機能実行機能シーケンス._6
                 #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.C_分析機能実行機能シーケンス._7
-                case (int)AMessageResult.Data.WaitingForData:
+                case (int)AnalysisMessageData.WaitingForData:
                     {
                         LogAccessWrapper.WriteLogFile(Logger.Level.Info, NOTIFICATION, $"Waiting for data." + MakeAnalysisDataStr(amr));
                     }
                     break;
                 #endregion 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.C_分析機能実行機能シーケンス._7
                 #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.C_分析機能実行機能シーケンス._8
-                case (int)AMessageResult.Data.StartedAnalysis:
+                case (int)AnalysisMessageData.StartedAnalysis:
                     LogAccessWrapper.WriteLog(Logger.Level.Info, NOTIFICATION, $"Start analysis." + MakeAnalysisDataStr(amr));
                     JobTrigger st = CommandBase.Instance.GetAppSetting().EventTrigger.StartAnalysisTrigger;
                     if (st.IsValid == true)
@@ -753,7 +753,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     break;
                 #endregion 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.C_分析機能実行機能シーケンス._8
                 #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.C_分析機能実行機能シーケンス._9
-                case (int)AMessageResult.Data.FinishedAnalysis:
+                case (int)AnalysisMessageData.FinishedAnalysis:
                 {
                     LogAccessWrapper.WriteLog(Logger.Level.Info, NOTIFICATION, $"The analysis has been completed." + MakeAnalysisDataStr(amr));
 
@@ -766,12 +766,12 @@ namespace Welbetor.LS.CVPP.CVPPController
                     break;
                 #endregion 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.C_分析機能実行機能シーケンス._9
                 #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.C_分析機能実行機能シーケンス._11
-                case (int)AMessageResult.Data.Error:
+                case (int)AnalysisMessageData.Error:
                     LogAccessWrapper.WriteLog(Logger.Level.Info, NOTIFICATION, $"The Error was occured." + MakeAnalysisDataStr(amr));
                     break;
                 #endregion 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.C_分析機能実行機能シーケンス._11
                 #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.C_分析機能実行機能シーケンス._12
-                case (int)AMessageResult.Data.Cancel:
+                case (int)AnalysisMessageData.Cancel:
                     LogAccessWrapper.WriteLog(Logger.Level.Info, NOTIFICATION, $"The analysis has been canceled by user." + MakeAnalysisDataStr(amr));
                     break;
                 #endregion 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.C_分析機能実行機能シーケンス._12

@@ -298,9 +298,9 @@ namespace Welbetor.LS.CVPP.CVPPController
 
         public static LogLevelEnum CastLogLevelEnum(MessageLevelEnum level)
         {
-            if (level == MessageLevelEnum.Info)
+            if (level == MessageLevelEnum.Information)
             {
-                return LogLevelEnum.Info;
+                return LogLevelEnum.Information;
             }
             else if (level == MessageLevelEnum.Warning)
             {
@@ -314,9 +314,9 @@ namespace Welbetor.LS.CVPP.CVPPController
 
         public static LogLevelEnum CastLogLevelEnum(EndJobStatusEnum endStatus)
         {
-            if (endStatus == EndJobStatusEnum.SUCCESS)
+            if (endStatus == EndJobStatusEnum.Completed)
             {
-                return LogLevelEnum.Info;
+                return LogLevelEnum.Information;
             }
             else
             {
@@ -326,17 +326,17 @@ namespace Welbetor.LS.CVPP.CVPPController
 
         public static StatusEnum CastStatusEnum(EndJobStatusEnum endStatus)
         {
-            if (endStatus == EndJobStatusEnum.SUCCESS)
+            if (endStatus == EndJobStatusEnum.Completed)
             {
-                return StatusEnum.SUCCEEDED;
+                return StatusEnum.Completed;
             }
-            else if (endStatus == EndJobStatusEnum.CANCEL)
+            else if (endStatus == EndJobStatusEnum.Aborted)
             {
-                return StatusEnum.ABORTED;
+                return StatusEnum.Aborted;
             }
             else
             {
-                return StatusEnum.FAILED;
+                return StatusEnum.Error;
             }
         }
 

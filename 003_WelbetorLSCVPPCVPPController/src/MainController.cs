@@ -6,13 +6,14 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
 using Welbetor.LS.CVPP.CVPPModel;
-using Welbetor.LS.CVPP.CVPPModel.Command;
-using Welbetor.LS.CVPP.CVPPModel.CommandBase;
+using static Welbetor.LS.CVPP.CVPPModel.CommandBase;
 using Welbetor.LS.CVPP.CVPPSchema;
 using Welbetor.LS.CVPP.CVPPUtil;
 using static Welbetor.LS.CVPP.CVPPUtil.Logger;
 using Welbetor.LS.CVPP.MeasurementIPCModel;
 using Welbetor.LS.ICT.AccessModel;
+using ResultObj = Welbetor.LS.CVPP.MeasurementIPCModel.ResultObj;
+using FileMode = Welbetor.LS.CVPP.MeasurementIPCModel.FileMode;
 #endregion
 
 namespace Welbetor.LS.CVPP.CVPPController
@@ -407,7 +408,7 @@ namespace Welbetor.LS.CVPP.CVPPController
 
                 /// 待機状態の中から現在実行中のものを取得し、実行中に変更する。
                 var workingItem = CommandBase.Instance.GetWorkingPostProcessInfo();
-                // The running job is marked Active on the list copy that was just fetched, so the
+                // The running job is marked Working on the list copy that was just fetched, so the
                 // UI sees which queued folder is being processed.
                 if (workingItem.DoWork)
                 {
@@ -416,7 +417,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     var ppItem = workList.SingleOrDefault(x => x.Key == workingItem.PostProcess.Key);
                     if (ppItem != null)
                     {
-                        ppItem.Status = StatusEnum.Active;
+                        ppItem.Status = StatusEnum.Working;
                     }
                 }
                 // Jobs are listed oldest registration first. SourceFolderPath is the parent of the
@@ -425,7 +426,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                       x => new JobInformation
                       {
                           SourceFolderPath = Path.GetDirectoryName(x.Path),
-                          IsActive = x.Status == StatusEnum.Active,
+                          IsActive = x.Status == StatusEnum.Working,
                           RegisteredDateTime = x.DateTime,
                       }).ToArray();
                 isSucceeded = true;

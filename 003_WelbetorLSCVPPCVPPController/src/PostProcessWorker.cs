@@ -678,9 +678,9 @@ namespace Welbetor.LS.CVPP.CVPPController
             postProcess.InputPath = target.Path;
             postProcess.EntryTime = target.DateTime;
             postProcess.BeginTime = beginTime;
-            postProcess.Status = StatusEnum.Busy;
+            postProcess.Status = StatusEnum.Working;
 
-            postProcess.AddLog(LogLevelEnum.Info, "Start Post-Process", target.Path);
+            postProcess.AddLog(LogLevelEnum.Information, "Start Post-Process", target.Path);
             this.StartPostProcess(postProcess);
             try
             {
@@ -699,7 +699,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                 {
                     postProcess.Key = target.Key;
                 }
-                postProcess.AddLog(LogLevelEnum.Info, "Start Post-Process", target.Path);
+                postProcess.AddLog(LogLevelEnum.Information, "Start Post-Process", target.Path);
                 postProcess.LastErrorMessage = "";
 
                 //出力先ドライブの空き容量がある?
@@ -708,15 +708,15 @@ namespace Welbetor.LS.CVPP.CVPPController
                     // A shortage throws, so the job is recorded as Error before any action runs.
                     var uncResult = DiskChecker.IsWriteData(postProcess.InputPath, postProcess.OutputPath, diskMarginMB, DiskChecker.GetFolderMB);
 
-                    postProcess.AddLog(LogLevelEnum.Info, "Input data size ", uncResult.InputDataMB.ToString("0.00") + " MB");
-                    postProcess.AddLog(LogLevelEnum.Info, "Output disk space ", uncResult.FreeSpaceMB.ToString("0.00") + " MB");
+                    postProcess.AddLog(LogLevelEnum.Information, "Input data size ", uncResult.InputDataMB.ToString("0.00") + " MB");
+                    postProcess.AddLog(LogLevelEnum.Information, "Output disk space ", uncResult.FreeSpaceMB.ToString("0.00") + " MB");
                     if (!uncResult.Result)
                     {
                         throw new IOException(MessageResource.Disk_Space_Is_Short + " " + uncResult.FreeSpaceMB.ToString("0.00") + " MB " + postProcess.OutputPath);
                     }
                 }
 
-                postProcess.Status = StatusEnum.Busy;
+                postProcess.Status = StatusEnum.Working;
                 postProcess.BeginTime = beginTime;
                 actionComplete = this.DoActions(postProcess, 0.989M, progress_0_1);
                 postProcess.EndTime = DateTime.Now;
@@ -725,12 +725,12 @@ namespace Welbetor.LS.CVPP.CVPPController
                 {
                     // Only a Busy status becomes Complete; any other status already set on the
                     // object is kept.
-                    postProcess.Status = postProcess.Status == StatusEnum.Busy ? StatusEnum.Complete : postProcess.Status;
+                    postProcess.Status = postProcess.Status == StatusEnum.Working ? StatusEnum.Completed : postProcess.Status;
                 }
                 else
                 {
                     // The abort flag decides whether the job failed or was stopped.
-                    postProcess.Status = doAbort ? StatusEnum.Abort : StatusEnum.Error;
+                    postProcess.Status = doAbort ? StatusEnum.Aborted : StatusEnum.Error;
                 }
 
                 // Saved to the output folder here. FinalizePostProcess saves again to the input
@@ -810,7 +810,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             }
 
             var logLevel = Logger.Level.Info;
-            if (postProcess.Status == StatusEnum.Error || postProcess.Status == StatusEnum.Abort)
+            if (postProcess.Status == StatusEnum.Error || postProcess.Status == StatusEnum.Aborted)
             {
                 logLevel = Logger.Level.WARN;
             }
@@ -838,7 +838,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             if (Directory.Exists(dir))
             {
                 string filepath = Path.Combine(dir , PostProcess.File_Name);
-                data.AddLog(LogLevelEnum.Info, "Save Post-Process", filepath);
+                data.AddLog(LogLevelEnum.Information, "Save Post-Process", filepath);
                 this.LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Save Post-Process", filepath);
                 data.Save(filepath);
             }
@@ -884,7 +884,7 @@ namespace Welbetor.LS.CVPP.CVPPController
 
             // A move action already marked Complete is skipped, so a job loaded again goes
             // straight to registration and analysis.
-            if (postProcess.PostProcessActionList.MoveAction != null && postProcess.PostProcessActionList.MoveAction.Status != StatusEnum.Complete)
+            if (postProcess.PostProcessActionList.MoveAction != null && postProcess.PostProcessActionList.MoveAction.Status != StatusEnum.Completed)
             {
                 string moveAction = postProcess.PostProcessActionList.MoveAction.ActionText;
 
@@ -897,7 +897,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     //Copyモードで、Moveの時はアクションで削除するので不要
                     if (RemoveFileInOutputFolder(postProcess.OutputPath))
                     {
-                        postProcess.AddLog(LogLevelEnum.Info, "Copy", MessageResource.Removed_Output_Folder);
+                        postProcess.AddLog(LogLevelEnum.Information, "Copy", MessageResource.Removed_Output_Folder);
                         LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Copy", MessageResource.Removed_Output_Folder);
                     }
                 }
@@ -919,7 +919,7 @@ namespace Welbetor.LS.CVPP.CVPPController
 
                 var logLevel = Logger.Level.Info;
                 var status = postProcess.PostProcessActionList.MoveAction.Status;
-                if (status == StatusEnum.Error || status == StatusEnum.Abort)
+                if (status == StatusEnum.Error || status == StatusEnum.Aborted)
                 {
                     logLevel = Logger.Level.WARN;
                 }
@@ -1043,7 +1043,7 @@ namespace Welbetor.LS.CVPP.CVPPController
 
             };
 
-            setMessage(LogLevelEnum.Info, "Start", 0, true);
+            setMessage(LogLevelEnum.Information, "Start", 0, true);
 
             var moveTrigger = CommandBase.Instance.GetAppSetting().EventTrigger.StartCopyMoveTrigger;
 
@@ -1053,7 +1053,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                 ProcessExecution.Instance.StartTrigger(ProcessExecution.TriggerKindsEnum.StartCopyMoveTrigger, moveTrigger, moveAction.SourcePath);
             }
 
-            moveAction.Status = StatusEnum.Busy;
+            moveAction.Status = StatusEnum.Working;
 
             //コピー元の存在確認
             if (!Directory.Exists(moveAction.SourcePath))
@@ -1069,7 +1069,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             // The count uses the same filter that CopyDir applies at every level, so progress
             // reaches 100% when every matched file has been handled.
             int fileCount = Directory.GetFiles(moveAction.SourcePath, moveAction.FileFilter, SearchOption.AllDirectories).Count();
-            setMessage(LogLevelEnum.Info, "File Count:" + fileCount.ToString(), 0, true);
+            setMessage(LogLevelEnum.Information, "File Count:" + fileCount.ToString(), 0, true);
 
             // Set after the Start and File Count messages, so those two report 0% progress.
             maxJobCount = fileCount;
@@ -1088,8 +1088,8 @@ namespace Welbetor.LS.CVPP.CVPPController
                 if (isCancel)
                 {
                     returnValue = false;
-                    moveAction.Status = StatusEnum.Abort;
-                    setMessage(LogLevelEnum.Error, StatusEnum.Abort.ToString(), 0, true);
+                    moveAction.Status = StatusEnum.Aborted;
+                    setMessage(LogLevelEnum.Error, StatusEnum.Aborted.ToString(), 0, true);
                 }
                 else
                 {
@@ -1107,8 +1107,8 @@ namespace Welbetor.LS.CVPP.CVPPController
                         }
                     }
 
-                    moveAction.Status = StatusEnum.Complete;
-                    setMessage(LogLevelEnum.Info, StatusEnum.Complete.ToString(), 0, true);
+                    moveAction.Status = StatusEnum.Completed;
+                    setMessage(LogLevelEnum.Information, StatusEnum.Completed.ToString(), 0, true);
 
                     //Moveが成功したら
                     var endMoveTrigger = CommandBase.Instance.GetAppSetting().EventTrigger.EndCopyMoveTrigger;
@@ -1202,7 +1202,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                 {
                     // The progress step of one is added before the copy starts, so the displayed
                     // count includes the file in progress.
-                    setMessage(LogLevelEnum.Info, sourceFile.Name, 1, true);
+                    setMessage(LogLevelEnum.Information, sourceFile.Name, 1, true);
                     isRemoveFile = this.CopyFile(sourceFile, distFilePath, 3, actionName, this.verifyFiles);
                 }
                 else
@@ -1210,7 +1210,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     // A skipped file counts as handled, so in move mode its source is deleted even
                     // though nothing was copied in this run.
                     isRemoveFile = true;
-                    setMessage(LogLevelEnum.Info, "Skip File:" + sourceFile.Name, 1, true);
+                    setMessage(LogLevelEnum.Information, "Skip File:" + sourceFile.Name, 1, true);
                 }
 
                 if (isRemoveFile && isRemove)
@@ -1426,9 +1426,9 @@ namespace Welbetor.LS.CVPP.CVPPController
             //receiverにwrapper渡せば自動でログなどしてくれる
             ImageCorrectionToolReceiver receiver = new ImageCorrectionToolReceiver(this.logAccessWrapper, this.progressChange, ICTAccessor.Instance, postProcess, "Correction Tool", progressRatio, progressOffset);
 
-            receiver.SetMessage(LogLevelEnum.Info, "Start", 0, true);
+            receiver.SetMessage(LogLevelEnum.Information, "Start", 0, true);
 
-            moveAction.Status = StatusEnum.Busy;
+            moveAction.Status = StatusEnum.Working;
 
             //1回も起動したことがないなら最初に起動させる
             if (!ICTAccessor.Instance.RunImageCorrectionTool())
@@ -1482,7 +1482,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                 Thread.Sleep(50);
             }
 
-            EndJobStatusEnum status = EndJobStatusEnum.Faulted;
+            EndJobStatusEnum status = EndJobStatusEnum.Error;
 
             // Unavailable means the tool ended on its own, and the status stays Faulted.
             if (!ICTAccessor.Instance.RefObjectAccessor.IsAvailable)
@@ -1511,14 +1511,14 @@ namespace Welbetor.LS.CVPP.CVPPController
                 }
 
                 // Faulted is used when no end status arrived within the wait.
-                status = receiver.EndStatus != null ? receiver.EndStatus.Value : EndJobStatusEnum.Faulted;
+                status = receiver.EndStatus != null ? receiver.EndStatus.Value : EndJobStatusEnum.Error;
             }
 
             moveAction.Status = ImageCorrectionToolReceiver.CastStatusEnum(status);
 
             // The source folder is passed to the tool with /RemoveSource. Here only its parent is
             // removed, only on Complete and only if empty.
-            if (moveAction.RemoveSource && moveAction.Status == StatusEnum.Complete)
+            if (moveAction.RemoveSource && moveAction.Status == StatusEnum.Completed)
             {
                 DirectoryInfo targetDir = new DirectoryInfo(moveAction.SourcePath);
 
@@ -1533,7 +1533,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             ICTAccessor.Instance.ExitImageCorrectionTool();
             receiver.ResetItems();
 
-            return moveAction.Status == StatusEnum.Complete;
+            return moveAction.Status == StatusEnum.Completed;
         }
 
         /// <summary>
@@ -1556,7 +1556,7 @@ namespace Welbetor.LS.CVPP.CVPPController
 
             if (result.Result)
             {
-                receiver.SetMessage(LogLevelEnum.Info, MessageResource.Set_Correction_Parameter + " " + parameters.ToString(), null, true);
+                receiver.SetMessage(LogLevelEnum.Information, MessageResource.Set_Correction_Parameter + " " + parameters.ToString(), null, true);
             }
             else
             {
@@ -1626,13 +1626,13 @@ namespace Welbetor.LS.CVPP.CVPPController
                     // leaves isSucceed false, which stops DoActions before the analysis jobs.
                     switch (checkResult.Status)
                     {
-                        case CLDataRegistrationCheckStatus.NotRunningSoftware:
+                        case CLDataRegistrationCheckStatus.AgentSoftwareIsNotRunning:
                             SetRegistrationFailedErrorMessage(postProcess, MessageResource.CLAgentSoftNotRunning_Error);
                             break;
-                        case CLDataRegistrationCheckStatus.NotLoggedInUser:
+                        case CLDataRegistrationCheckStatus.LogoutFromAgentSoftware:
                             SetRegistrationFailedErrorMessage(postProcess, "A user logged out from Agent Software.");
                             break;
-                        case CLDataRegistrationCheckStatus.NotMatchServerName:
+                        case CLDataRegistrationCheckStatus.ServerNameDoesNotMatch:
                             detailMessage =
                                   " (Specified server=" + action.ServerHostName
                                 + ", Current logged in server=" + omeroSessionDetails.ServerHostName
@@ -1640,7 +1640,7 @@ namespace Welbetor.LS.CVPP.CVPPController
 
                             SetRegistrationFailedErrorMessage(postProcess, MessageResource.CLServerNameDoesNotMatch_Error + detailMessage);
                             break;
-                        case CLDataRegistrationCheckStatus.NotMatchLogonUserName:
+                        case CLDataRegistrationCheckStatus.UserNameDoesNotMatch:
                             detailMessage =
                                   " (Specified user=" + action.LogonUserName
                                 + ", Current logged in user=" + omeroSessionDetails.UserName
@@ -1648,7 +1648,7 @@ namespace Welbetor.LS.CVPP.CVPPController
 
                             SetRegistrationFailedErrorMessage(postProcess, MessageResource.CLLoginUserNameDoesNotMatch_Error + detailMessage);
                             break;
-                        case CLDataRegistrationCheckStatus.DestPathIsNotCLServer:
+                        case CLDataRegistrationCheckStatus.DataPathIsNotInServer:
 
                             detailMessage =
                                   " (Specified path=" + postProcess.OutputPath
@@ -1657,8 +1657,8 @@ namespace Welbetor.LS.CVPP.CVPPController
 
                             SetRegistrationFailedErrorMessage(postProcess, MessageResource.CLDestinationPathIsNotCLServer_Error + detailMessage);
                             break;
-                        case CLDataRegistrationCheckStatus.Available:
-                            SetMessage(LogLevelEnum.Info, true, postProcess, "The system starts data registration to CellLibrarian.");
+                        case CLDataRegistrationCheckStatus.OK:
+                            SetMessage(LogLevelEnum.Information, true, postProcess, "The system starts data registration to CellLibrarian.");
                             agentClient.RegisterMeasurementData(destPath);
                             isSucceed = true;
                             break;

@@ -2,7 +2,6 @@ using Welbetor.LS.BTS.Schema;
 using Welbetor.LS.CVPP.CVPPModel;
 using Welbetor.LS.CVPP.CVPPSchema;
 using Welbetor.LS.CVPP.CVPPUtil;
-using Welbetor.LS.CVPP.CVPPUtil.Message.FromMeasurement;
 using Welbetor.LS.CVPP.MeasurementIPCModel;
 
 namespace Welbetor.LS.CVPP.CVPPController

@@ -167,7 +167,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             List<TargetFolder> list = new List<TargetFolder>();
             foreach (TargetFolder target in this.model.WorkList.TargetFolderList)
             {
-                if (target.Status == StatusEnum.Error || target.Status == StatusEnum.Abort)
+                if (target.Status == StatusEnum.Error || target.Status == StatusEnum.Aborted)
                 {
                     list.Add(target.Clone() as TargetFolder);
                 }
@@ -186,7 +186,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                 return null;
             }
             var query = from item in this.model.WorkList.TargetFolderList
-                        where item.Status == StatusEnum.Wating || item.Status == StatusEnum.Running
+                        where item.Status == StatusEnum.Waiting || item.Status == StatusEnum.Working
                         orderby item.DateTime
                         select item;
             List<TargetFolder> list = query.ToList();
@@ -206,7 +206,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             postProcess.Key = this.GetNextKey();
             postProcess.InputPath = path;
             postProcess.ParameterPath = paramFileName;
-            postProcess.Status = StatusEnum.Wating;
+            postProcess.Status = StatusEnum.Waiting;
             postProcess.EntryTime = DateTime.Now;
             this.SetPostProcessCalcParams(path, ref postProcess, param);
             return postProcess;
@@ -225,7 +225,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     SourcePath = postProcess.InputPath,
                     DestPath = postProcess.OutputPath,
                     RemoveSource = param.DoMoveMeasurementData ? param.MoveSetting.RemoveSource : false,
-                    Status = StatusEnum.Wating,
+                    Status = StatusEnum.Waiting,
                     CorrectSetting = param.CorrectSetting
                 };
                 postProcess.PostProcessActionList.MoveAction = action;
@@ -238,14 +238,14 @@ namespace Welbetor.LS.CVPP.CVPPController
                     DestPath = postProcess.OutputPath,
                     RemoveSource = param.MoveSetting.RemoveSource,
                     FileFilter = param.MoveSetting.FileFilter == null ? "*.*" : param.MoveSetting.FileFilter,
-                    Status = StatusEnum.Wating
+                    Status = StatusEnum.Waiting
                 };
                 postProcess.PostProcessActionList.MoveAction = action;
             }
 
             // Each protocol needs a matching analysis device; the first match is used and a
             // missing one aborts job creation.
-            if (param.ToAnalysisSoft && param.AnalysisSoftActionSetting.ActionType == AnalysisActionTypeEnum.MrfSendFolder)
+            if (param.ToAnalysisSoft && param.AnalysisSoftActionSetting.ActionType == AnalysisActionTypeEnum.Analysis)
             {
                 foreach (AnalysisProtocol protocol in param.AnalysisSoftActionSetting.ProtocolList)
                 {
@@ -258,8 +258,8 @@ namespace Welbetor.LS.CVPP.CVPPController
                     SendAnalysisAction action = new SendAnalysisAction()
                     {
                         MeasurementPath = postProcess.OutputPath,
-                        Status = StatusEnum.Wating,
-                        ActionType = AnalysisActionTypeEnum.MrfSendFolder,
+                        Status = StatusEnum.Waiting,
+                        ActionType = AnalysisActionTypeEnum.Analysis,
                         ProtocolName = protocol.Name,
                         AnalysisDeviceName = info.DeviceName,
                         LogonUserName = info.LogonUserName,
@@ -292,7 +292,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                 {TargetFolderTypeEnum.MeasurementData, "MeasurementData"},
                 {TargetFolderTypeEnum.User, "User"},
                 {TargetFolderTypeEnum.Schedule, "Schedule_" + DateTime.Now.ToString("yyyyMMdd_HHmmss")},
-                {TargetFolderTypeEnum.WellPlate, "WellPlate"}
+                {TargetFolderTypeEnum.Plate, "WellPlate"}
             };
             System.IO.DirectoryInfo dirInfo = new System.IO.DirectoryInfo(inputFolder);
             // Walks up from the input folder, deepest rank first, naming each rank after the
@@ -360,7 +360,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                 Path = path,
                 DateTime = DateTime.Now,
                 Key = key,
-                Status = StatusEnum.Wating
+                Status = StatusEnum.Waiting
             };
             // Recorded before saving so the key is persisted and not reused by the next job.
             this.model.WorkList.LastUsingKey = key;
