@@ -8,6 +8,7 @@ using Welbetor.LS.CVPP.CVPPController;
 using Welbetor.LS.CVPP.CVPPModel;
 using Welbetor.LS.CVPP.CVPPSchema;
 using Welbetor.LS.CVPP.CVPPUtil;
+using Welbetor.LS.CVPP.CVPostProcessor;
 using Welbetor.LS.CVPP.MeasurementIPCModel;
 using Xunit;
 
@@ -22,9 +23,11 @@ namespace CVPostProcessor.Tests
 	{
 		public readonly string Root;
 		public readonly ApplicationSetting Setting;
-		public readonly ApplicationModel Model = new ApplicationModel();
-		public readonly MainController Controller = new MainController();
-		public readonly IPCServerManager IpcServer = new IPCServerManager();
+		// App's start model: the controller, model and IPC server that App builds and CommandBinder binds.
+		private readonly StartupModel startup = new StartupModel();
+		public ApplicationModel Model { get { return startup.ApplicationModel; } }
+		public MainController Controller { get { return startup.MainController; } }
+		public IPCServerManager IpcServer { get { return startup.IPCServer; } }
 		public readonly CVPPRefObject RefObject;
 		private readonly string configHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
 		private readonly bool deleteRoot;
@@ -60,27 +63,7 @@ namespace CVPostProcessor.Tests
 			Controller.SetModel(Model, IpcServer);
 			Controller.ReadDefaultPostParamter(Setting.JobControllerParameter.DefaultPostProcessPath);
 
-			var command = CommandBase.Instance;
-			command.StartAnalysisMessageControllerReceiver = Controller.StartAnalysisMessageControl;
-			command.StopAnalysisMessageControllerReceiver = Controller.StopAnalysisMessageControl;
-			command.CollectAnalysisProtocolsReceiver = Controller.CollectAnalysisProtocols;
-			command.GetAppStatusReceiver = Controller.GetAppStatus;
-			command.GetAppSettingReceiver = Controller.GetApplicationSetting;
-			command.SetAppSettingReceiver = Controller.SetApplicationSetting;
-			command.SetAnalysisDeviceListReceiver = Controller.SetAnalysisDeviceList;
-			command.ChangeFileVerificationReceiver = Controller.ChangeFileVerification;
-			command.GetDefaultPostProcessReceiver = Controller.GetDefaultPostProcess;
-			command.GetSuspendModeReceiver = Controller.GetSuspendMode;
-			command.ResumePostProcessForciblyReceiver = Controller.ResumePostProcessForcibly;
-			command.GetWorkListReceiver = Controller.GetWorkList;
-			command.ResetStatusWorkListReceiver = Controller.ResetStatusWorkList;
-			command.RemoveWorkListReceiver = Controller.RemoveWorkList;
-			command.GetWorkingPostProcessInfoReceiver = Controller.GetWorkingPostProcessInfo;
-			command.StartCheckPostProcessThreadReceiver = Controller.StartCheckPostProcess;
-			command.ExitCheckPostProcessThreadReceiver = Controller.ExitCheckPostProcess;
-			command.TerminateInWorkReceiver = Controller.TerminateInWork;
-			command.TryExitPostProcessReceiver = Controller.TryExitPostProcess;
-			command.AbortWokingJobReceiver = Controller.AbortWorkItems;
+			CommandBinder.SetCommand(startup);
 
 			// Only the WPF-bound ChangeDefaultPostProcess and ChangeSuspendMode stay unbound.
 			ClassRefObject refObject = RefObject = new CVPPRefObject()

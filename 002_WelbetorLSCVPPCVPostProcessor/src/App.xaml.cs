@@ -56,12 +56,12 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
 
                 if (File.Exists(EnvironmentModel.ApplicationSettingFilePath)) {
                     applicationSetting = ApplicationSetting.Load(EnvironmentModel.ApplicationSettingFilePath);
-                    // Idle mode is downgraded to Standby only for the user settings file. Settings
+                    // BackgroundPriority is downgraded to Stop only for the user settings file. Settings
                     // from the common folder or the defaults keep their mode.
-                    if (applicationSetting.JobControllerParameter.SuspendMode == SuspendModeEnum.Idle &&
+                    if (applicationSetting.JobControllerParameter.SuspendMode == SuspendModeEnum.BackgroundPriority &&
                         !JobControllerParameter.UsingBackgroundPriority()) {
                         //-- バックグラウンド優先度でない場合はアイドルモードで起動しない
-                        applicationSetting.JobControllerParameter.SuspendMode = SuspendModeEnum.Standby;
+                        applicationSetting.JobControllerParameter.SuspendMode = SuspendModeEnum.Stop;
                     }
                     startupModel.ApplicationModel.ApplicationSetting = applicationSetting;
 
