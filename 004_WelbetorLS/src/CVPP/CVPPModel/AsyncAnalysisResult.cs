@@ -15,10 +15,7 @@ namespace Welbetor.LS.CVPP.CVPPModel
         public void Complete(AnalysisCommunicationResult result)
         {
             this.Result = result;
-            // Set releases waiters before Close, but a Wait call after Close throws
-            // ObjectDisposedException.
             mre.Set();
-            mre.Close();
         }
 
         public void Wait()
