@@ -329,6 +329,7 @@ namespace CVPostProcessor.Tests
 			using (var f = new ControllerFixture(root: root))
 			{
 				Assert.Equal(input, Assert.Single(f.Controller.GetWorkList()).Path);
+				Assert.Equal(1, f.RefObject.WorkJobCount);
 				f.Controller.StartCheckPostProcess();
 				f.WaitIdle();
 

@@ -22,7 +22,10 @@ namespace Welbetor.LS.CVPP.CVPPModel
         /// <summary>
         /// 処理待ち・処理中のジョブ数
         /// </summary>
-        public int WorkJobCount { get; set; }
+        public int WorkJobCount
+        {
+            get { return this.WorkList.TargetFolderList.Count(x => x.Status == StatusEnum.Waiting || x.Status == StatusEnum.Working); }
+        }
 
         public decimal WorkingJobProgressValue { get; set; }
 
@@ -31,13 +34,13 @@ namespace Welbetor.LS.CVPP.CVPPModel
         public void AddWorkItem(TargetFolder target)
         {
             this.WorkList.TargetFolderList.Add(target);
-            this.UpdateWorkJobCount();
+            this.ChangeWorkList();
         }
 
         public void RemoveWorkItem(TargetFolder target)
         {
             this.WorkList.TargetFolderList.RemoveAll(x => x.Key == target.Key);
-            this.UpdateWorkJobCount();
+            this.ChangeWorkList();
         }
 
         /// <summary>
@@ -49,7 +52,7 @@ namespace Welbetor.LS.CVPP.CVPPModel
             if (index >= 0)
             {
                 this.WorkList.TargetFolderList[index] = target;
-                this.UpdateWorkJobCount();
+                this.ChangeWorkList();
             }
         }
 
@@ -64,13 +67,12 @@ namespace Welbetor.LS.CVPP.CVPPModel
                 return null;
             }
             item.Status = status;
-            this.UpdateWorkJobCount();
+            this.ChangeWorkList();
             return item.Clone() as TargetFolder;
         }
 
-        private void UpdateWorkJobCount()
+        private void ChangeWorkList()
         {
-            this.WorkJobCount = this.WorkList.TargetFolderList.Count(x => x.Status == StatusEnum.Waiting || x.Status == StatusEnum.Working);
             this.UpdateRefObject?.Invoke(this);
         }
     }
