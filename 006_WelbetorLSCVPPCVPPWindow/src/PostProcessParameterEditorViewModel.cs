@@ -72,7 +72,8 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         public ToAnalysisSoftViewModel ToAnalysisSoftViewModel { get; private set; }
 
         /// <summary>
-        /// Writes the edited values back to Target. Protocol rows with an empty name are dropped.
+        /// Writes the edited values back to Target. Protocol rows with an empty name are dropped, and the
+        /// data goes to the analysis software when a protocol remains.
         /// </summary>
         public void ToTargetParameter()
         {
@@ -84,6 +85,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
                 .Where(x => !string.IsNullOrEmpty(x.Name))
                 .Select(x => new AnalysisProtocol() { Name = x.Name })
                 .ToList();
+            this.Target.ToAnalysisSoft = this.Target.AnalysisSoftActionSetting.ProtocolList.Count > 0;
         }
 
         /// <summary>
