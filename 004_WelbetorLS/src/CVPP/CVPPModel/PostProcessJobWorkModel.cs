@@ -11,7 +11,16 @@ namespace Welbetor.LS.CVPP.CVPPModel
     /// </summary>
     public class PostProcessJobWorkModel
     {
-        public PostProcessWorkList WorkList { get; set; } = new PostProcessWorkList();
+        private PostProcessWorkList workList = new PostProcessWorkList();
+        public PostProcessWorkList WorkList
+        {
+            get { return this.workList; }
+            set
+            {
+                this.workList = value;
+                this.CountWorkJob();
+            }
+        }
 
         public SuspendMode SuspendMode { get; set; }
 
@@ -22,10 +31,7 @@ namespace Welbetor.LS.CVPP.CVPPModel
         /// <summary>
         /// 処理待ち・処理中のジョブ数
         /// </summary>
-        public int WorkJobCount
-        {
-            get { return this.WorkList.TargetFolderList.Count(x => x.Status == StatusEnum.Waiting || x.Status == StatusEnum.Working); }
-        }
+        public int WorkJobCount { get; private set; }
 
         public decimal WorkingJobProgressValue { get; set; }
 
@@ -73,7 +79,13 @@ namespace Welbetor.LS.CVPP.CVPPModel
 
         private void ChangeWorkList()
         {
+            this.CountWorkJob();
             this.UpdateRefObject?.Invoke(this);
+        }
+
+        private void CountWorkJob()
+        {
+            this.WorkJobCount = this.WorkList.TargetFolderList.Count(x => x.Status == StatusEnum.Waiting || x.Status == StatusEnum.Working);
         }
     }
 }
