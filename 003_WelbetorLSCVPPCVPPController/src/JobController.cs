@@ -35,6 +35,11 @@ namespace Welbetor.LS.CVPP.CVPPController
         private readonly object sync_suspend = new object();
 
         /// <summary>
+        /// ワークスレッドが取り出した作業のKey(終了で解除、sync_work_list で保護)
+        /// </summary>
+        private int? workingKey;
+
+        /// <summary>
         /// 作業リスト
         /// </summary>
         private WorkListController workListController = new WorkListController();
@@ -88,13 +93,16 @@ namespace Welbetor.LS.CVPP.CVPPController
             {
                 lock (this.sync_work_list)
                 {
-                    return this.workListController.GetNextWorkItem();
+                    TargetFolder target = this.workListController.GetNextWorkItem();
+                    this.workingKey = target?.Key;
+                    return target;
                 }
             };
             this.worker.RemoveWorkingPostProcessAction = (target) =>
             {
                 lock (this.sync_work_list)
                 {
+                    this.workingKey = null;
                     this.workListController.RemoveWorkItem(target);
                 }
             };
@@ -102,6 +110,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             {
                 lock (this.sync_work_list)
                 {
+                    this.workingKey = null;
                     this.workListController.UpdateWorkItemStatus(target);
                 }
             };
@@ -467,20 +476,18 @@ namespace Welbetor.LS.CVPP.CVPPController
         /// </summary>
         public void RemoveWorkList(List<TargetFolder> list)
         {
-            PostProcess working = this.GetWorkingPostProcessInfo().PostProcess;
-            List<TargetFolder> removeList = new List<TargetFolder>();
-            foreach (TargetFolder target in list)
-            {
-                if (working != null && working.Key == target.Key)
-                {
-                    this.LogAccessWrapper.WriteLog(Logger.Level.WARN, MessageResource.This_Item_Is_Working, target.Path);
-                    continue;
-                }
-                removeList.Add(target);
-            }
-
             lock (this.sync_work_list)
             {
+                List<TargetFolder> removeList = new List<TargetFolder>();
+                foreach (TargetFolder target in list)
+                {
+                    if (this.workingKey == target.Key)
+                    {
+                        this.LogAccessWrapper.WriteLog(Logger.Level.WARN, MessageResource.This_Item_Is_Working, target.Path);
+                        continue;
+                    }
+                    removeList.Add(target);
+                }
                 this.workListController.RemoveWorkItem(removeList);
             }
         }
