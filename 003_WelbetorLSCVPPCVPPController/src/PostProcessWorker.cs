@@ -723,7 +723,7 @@ namespace Welbetor.LS.CVPP.CVPPController
 
                 if (actionComplete)
                 {
-                    // Only a Busy status becomes Complete; any other status already set on the
+                    // Only a Working status becomes Completed; any other status already set on the
                     // object is kept.
                     postProcess.Status = postProcess.Status == StatusEnum.Working ? StatusEnum.Completed : postProcess.Status;
                 }
@@ -882,7 +882,7 @@ namespace Welbetor.LS.CVPP.CVPPController
         {
             bool isSuccess = true;
 
-            // A move action already marked Complete is skipped, so a job loaded again goes
+            // A move action already marked Completed is skipped, so a job loaded again goes
             // straight to registration and analysis.
             if (postProcess.PostProcessActionList.MoveAction != null && postProcess.PostProcessActionList.MoveAction.Status != StatusEnum.Completed)
             {
@@ -1484,7 +1484,7 @@ namespace Welbetor.LS.CVPP.CVPPController
 
             EndJobStatusEnum status = EndJobStatusEnum.Error;
 
-            // Unavailable means the tool ended on its own, and the status stays Faulted.
+            // Unavailable means the tool ended on its own, and the status stays Error.
             if (!ICTAccessor.Instance.RefObjectAccessor.IsAvailable)
             {
                 //強制終了された場合
@@ -1510,14 +1510,14 @@ namespace Welbetor.LS.CVPP.CVPPController
                     }
                 }
 
-                // Faulted is used when no end status arrived within the wait.
+                // Error is used when no end status arrived within the wait.
                 status = receiver.EndStatus != null ? receiver.EndStatus.Value : EndJobStatusEnum.Error;
             }
 
             moveAction.Status = ImageCorrectionToolReceiver.CastStatusEnum(status);
 
             // The source folder is passed to the tool with /RemoveSource. Here only its parent is
-            // removed, only on Complete and only if empty.
+            // removed, only on Completed and only if empty.
             if (moveAction.RemoveSource && moveAction.Status == StatusEnum.Completed)
             {
                 DirectoryInfo targetDir = new DirectoryInfo(moveAction.SourcePath);

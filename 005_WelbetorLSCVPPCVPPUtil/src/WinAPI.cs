@@ -14,11 +14,20 @@ namespace Welbetor.LS.CVPP.CVPPUtil
 		[DllImport("user32.dll", EntryPoint = "SetWindowLong")]
 		private static extern int SetWindowLong(IntPtr hWnd, int nIndex, int dwNewLong);
 
+		[DllImport("kernel32.dll", EntryPoint = "GetDiskFreeSpaceEx", CharSet = CharSet.Unicode, SetLastError = true)]
+		[return: MarshalAs(UnmanagedType.Bool)]
+		private static extern bool Kernel32GetDiskFreeSpaceEx(string lpDirectoryName, out ulong lpFreeBytesAvailable, out ulong lpTotalNumberOfBytes, out ulong lpTotalNumberOfFreeBytes);
+
 		/// <summary>
-		/// ディスクの空き容量を取得します。（パスのルートドライブの値）
+		/// ディスクの空き容量を取得します。Windows では kernel32 (ネットワーク共有も可)、
+		/// kernel32 の無い環境 (Mono on Linux) ではパスのルートドライブの値。
 		/// </summary>
 		public static bool GetDiskFreeSpaceEx(string lpDirectoryName, out ulong lpFreeBytesAvailable, out ulong lpTotalNumberOfBytes, out ulong lpTotalNumberOfFreeBytes)
 		{
+			if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+			{
+				return Kernel32GetDiskFreeSpaceEx(lpDirectoryName, out lpFreeBytesAvailable, out lpTotalNumberOfBytes, out lpTotalNumberOfFreeBytes);
+			}
 			var drive = new DriveInfo(Path.GetPathRoot(Path.GetFullPath(lpDirectoryName)));
 			lpFreeBytesAvailable = (ulong)drive.AvailableFreeSpace;
 			lpTotalNumberOfBytes = (ulong)drive.TotalSize;

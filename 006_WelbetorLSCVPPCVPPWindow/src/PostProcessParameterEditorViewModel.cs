@@ -72,13 +72,15 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         public ToAnalysisSoftViewModel ToAnalysisSoftViewModel { get; private set; }
 
         /// <summary>
-        /// Writes the edited values back to Target. Protocol rows with an empty name are dropped, and the
-        /// data goes to the analysis software when a protocol remains.
+        /// Writes the edited values back to Target. The image is corrected when either mode is not None.
+        /// Protocol rows with an empty name are dropped, and the data goes to the analysis software when a protocol remains.
         /// </summary>
         public void ToTargetParameter()
         {
             this.Target.CorrectSetting.GeometricCorrectionMode = this.CorrectImageModel.GeometricCorrectionMode;
             this.Target.CorrectSetting.ChannelRegistrationMode = this.CorrectImageModel.ChannelRegistrationMode;
+            this.Target.DoCorrectImage = this.CorrectImageModel.GeometricCorrectionMode != GeometricCorrectionModeEnum.None
+                || this.CorrectImageModel.ChannelRegistrationMode != ChannelRegistrationModeEnum.None;
             this.Target.MoveSetting.DestFolder = this.MoveModel.DestFolder;
             this.Target.MoveSetting.RemoveSource = this.MoveModel.MoveMode == MoveMeasurementDataModeEnum.Move;
             this.Target.AnalysisSoftActionSetting.ProtocolList = this.ToAnalysisSoftViewModel.ProtocolList
@@ -96,10 +98,6 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             if (this.Target.DoMoveMeasurementData && !System.IO.Path.IsPathRooted(this.MoveModel.DestFolder ?? ""))
             {
                 throw new ApplicationException(MessageResource.Dest_Folder_Error);
-            }
-            if (this.Target.ToAnalysisSoft && !this.ToAnalysisSoftViewModel.ProtocolList.Any(x => !string.IsNullOrEmpty(x.Name)))
-            {
-                throw new ApplicationException(MessageResource.Protocol_Error);
             }
         }
     }
