@@ -7,7 +7,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
     /// <summary>
     /// ウィンドウプロシージャをフックし、WM_QUERYENDSESSION に応答します。
     /// </summary>
-    public class WndProcWrapper : IDisposable
+    public class WndProcWrapper
     {
         private const int WM_QUERYENDSESSION = 0x0011;
 
@@ -44,7 +44,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         }
 
         /// <summary>
-        /// May be called more than once; only the first call removes the hook.
+        /// Called by TaskTrayWindow.Dispose. May be called more than once; only the first call removes the hook.
         /// </summary>
         public void Dispose()
         {
