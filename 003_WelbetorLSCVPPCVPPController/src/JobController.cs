@@ -679,6 +679,21 @@ namespace Welbetor.LS.CVPP.CVPPController
 
         private void Worker_StartPostProcess(PostProcess postProcess)
         {
+            this.SetWorkingPostProcess(postProcess);
+            CommandBase.Instance.StartPostProcess(postProcess);
+        }
+
+        private void Worker_EndPostProcess(PostProcess postProcess)
+        {
+            this.SetWorkingPostProcess(null);
+            CommandBase.Instance.EndPostProcess(postProcess);
+        }
+
+        /// <summary>
+        /// 実行中の後処理を置き換え、進捗を0に戻す(終了時は null)
+        /// </summary>
+        private void SetWorkingPostProcess(PostProcess postProcess)
+        {
             lock (this.sync_working)
             {
                 this.workingPostProcess = postProcess;
@@ -687,20 +702,6 @@ namespace Welbetor.LS.CVPP.CVPPController
             }
             this.Model.WorkingJobProgressValue = 0;
             this.UpdateRefObject();
-            CommandBase.Instance.StartPostProcess(postProcess);
-        }
-
-        private void Worker_EndPostProcess(PostProcess postProcess)
-        {
-            lock (this.sync_working)
-            {
-                this.workingPostProcess = null;
-                this.workingProgressValue = 0;
-                this.workingMessage = "";
-            }
-            this.Model.WorkingJobProgressValue = 0;
-            this.UpdateRefObject();
-            CommandBase.Instance.EndPostProcess(postProcess);
         }
 
         /// <summary>
