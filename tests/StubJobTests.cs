@@ -6,7 +6,9 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using Microsoft.Win32;
+using Welbetor.LS.CVPP.CVPPController;
 using Welbetor.LS.CVPP.CVPPModel;
 using Welbetor.LS.CVPP.CVPPSchema;
 using Welbetor.LS.CVPP.MeasurementIPCModel;
@@ -145,6 +147,34 @@ namespace CVPostProcessor.Tests
 				WaitFor(() => File.Exists(log) && File.ReadAllLines(log).Length == 2 * analysed);
 				var expectedLog = Enumerable.Repeat("end " + job.OutputPath, analysed).Concat(Enumerable.Repeat("start " + job.OutputPath, analysed));
 				Assert.Equal(expectedLog, File.ReadAllLines(log).OrderBy(x => x));
+
+				// With the receiver stopped no request can be sent, and the job fails.
+				f.Controller.StopAnalysisMessageControl();
+				var unsent = f.CreateMeasurement(@"User1/Sched1/Plate2");
+				Assert.True(f.RefObject.AddPostProcess(unsent, ppp).Result);
+				f.WaitIdle();
+				Assert.Equal(StatusEnum.Error, Job(unsent).Status);
+			}
+		}
+
+		[Fact]
+		public void QueueInformationRequestIsCompletedByItsReply()
+		{
+			using (var device = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)) { Client = { ReceiveTimeout = 10000 } })
+			using (var f = new ControllerFixture((s, root) => AddDevice(s, ((IPEndPoint)device.Client.LocalEndPoint).Port)))
+			{
+				Assert.True(f.Controller.StartAnalysisMessageControl());
+				var controller = (AnalysisMessageController)typeof(MainController).GetField("analysisController", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f.Controller);
+				var result = controller.Send("Device1", 3005, "user1", 0);
+
+				IPEndPoint from = null;
+				var request = new AMessageResult(Encoding.UTF8.GetString(device.Receive(ref from)), null);
+				var reply = Encoding.UTF8.GetBytes(new AnalysisMessageBase() { MessageNumber = 3006, Serial = request.Serial, Sender = MessageCommunicator.A, Receiver = MessageCommunicator.MP, LogonUser = "user1", Data = (int)AnalysisMessageData.NormalEnd, IncidentValues = new[] { "2" } }.ToString());
+				device.Send(reply, reply.Length, from);
+				result.Wait();
+
+				Assert.True(result.Result.Result);
+				Assert.Equal("2", result.Result.AttachedData[0][0]);
 			}
 		}
 

@@ -226,10 +226,10 @@ namespace Welbetor.LS.CVPP.CVPPController
                     LogAccessWrapper.WriteLog(Logger.Level.Info, "Start Analysis Receiver", MessageResource.No_Analysis_Device);
 
                 stopFlag = false;
+                List<UdpState> list = new List<UdpState>();
                 try
                 {
                     #region Udp初期化
-                    List<UdpState> list = new List<UdpState>();
                     foreach (var device in AnalysisControlModel.AnalysisDevices)
                     {
                         LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Creating Udp Udp", $"Local={device.LocalHost}:{device.LocalPort},Remote={device.RemoteHost}:{device.RemotePort}");
@@ -257,6 +257,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                 catch (SocketException se)
                 {
                     LogAccessWrapper.WriteLog("SocketError", se, CreateSocketExceptionMessage(se));
+                    udpStateArray = udpStateArray ?? list.ToArray();
                     try
                     {
                         StopReceiver();
@@ -267,6 +268,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                 catch (Exception e)
                 {
                     LogAccessWrapper.WriteLog(MessageResource.Failed_Start_Analysis_Receiver, e);
+                    udpStateArray = udpStateArray ?? list.ToArray();
                     try
                     {
                         StopReceiver();
@@ -362,7 +364,9 @@ namespace Welbetor.LS.CVPP.CVPPController
                 throw new InvalidOperationException(MessageResource.CommObjectIsNotCreated);
 
             #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.2.B_AnalysisIF通信制御IF._3.2.1_6
-            int serial = serialNumber.Value;
+            int serial;
+            lock (lockObj)
+                serial = serialNumber.Value;
             #endregion 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.2.B_AnalysisIF通信制御IF._3.2.1_6
 
             UdpState state = udpStateArray.Single(x => x.DeviceName == deviceName);
@@ -439,11 +443,11 @@ namespace Welbetor.LS.CVPP.CVPPController
                         case 3002:
                         case 3004:
                         case 4002:
+                        case 3006:
                             if (mmanager.ContainsKey(msg.Serial))
                                 DevideAnalysisOfMessage(msg);
                             break;
                         case 2008:
-                        case 3006:
                         case 3008:
                         case 4004:
                         case 4006:
@@ -527,6 +531,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     break;
                 case 3006:
                     LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Reply of get information of analysis queue.");
+                    HandleResponse_CheckAnalysisSoftMode(amr);
                     break;
 
                 case 3008:
@@ -940,6 +945,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     foreach (var mm in mmanager)
                     {
                         mm.Value.Dispose();
+                        mm.Value.AsyncResult.Complete(new AnalysisCommunicationResult(mm.Value.SentMessageNumber, mm.Value.Serial, false));
                     }
                 }
             }

@@ -214,9 +214,9 @@ namespace Welbetor.LS.CVPP.CVPPController
             }
             // Do_working_correction_tool stays true until this point, so callers polling it keep
             // waiting until the job reports its end; the end status is set after the message is
-            // written.
-            do_working_correction_tool = false;
+            // written and before the flag is cleared, so a poller that sees the end also sees it.
             endStatus = result;
+            do_working_correction_tool = false;
         }
         #endregion
 

@@ -367,9 +367,9 @@ namespace Welbetor.LS.CVPP.CVPPController
                             }
                             // ParseExact throws when the timestamp is not exactly in "yyyy-MM-dd
                             // HH:mm:ss" form. That lands in the outer catch and abandons every
-                            // remaining device, not just this row. A null provider means the
-                            // current culture is used.
-                            protocolList.Add(new AnalysisProtocolInfo(item[0] /* プロトコル */, y.Name, DateTime.ParseExact(item[1], "yyyy-MM-dd HH:mm:ss", null)));
+                            // remaining device, not just this row. The invariant culture keeps the
+                            // colon whatever the current culture's time separator is.
+                            protocolList.Add(new AnalysisProtocolInfo(item[0] /* プロトコル */, y.Name, DateTime.ParseExact(item[1], "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)));
                         }
 
                         /// 応答結果を格納

@@ -431,6 +431,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             catch(Exception ex)
             {
                 LogAccessWrapper.WriteLog(MessageResource.Failed_Set_Job_To_Analysis_Soft, ex);
+                isSuccess = false;
             }
 
             return isSuccess;

@@ -98,7 +98,7 @@ namespace Welbetor.LS.CVPP.CVPPController {
                 argument = jobTrigger.Argument.Replace(MeasurementDataPathWord, targetPath);
                 // Process.Start does not wait for the program to exit, so true only means the
                 // launch was accepted, not that the program succeeded.
-                System.Diagnostics.Process.Start(jobTrigger.ExecutableFilePath, argument);
+                System.Diagnostics.Process.Start(jobTrigger.ExecutableFilePath, argument)?.Dispose();
                 ret = true;
             }
             catch (Exception e) {
