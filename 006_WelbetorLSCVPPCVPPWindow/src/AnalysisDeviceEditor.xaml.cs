@@ -22,16 +22,18 @@ namespace Welbetor.LS.CVPP.CVPPWindow
 
         public AnalysisDeviceEditor()
         {
+            // Each editor starts from its own new device, so nothing entered in one carries over
+            // to the next. Edit replaces it with a copy of the selected device.
+            Device = new AnalysisDevice() { Name = "NewDevice", LogonUserList = new List<LogonUser>() };
             InitializeComponent();
 
             this.DataContext = this;
         }
 
         /// <summary>
-        /// The default metadata value is one shared instance for every editor that never sets
-        /// Device, so edits to that default's user list carry over between such editors.
+        /// The default is null; the constructor gives every editor its own new device.
         /// </summary>
-        public static readonly DependencyProperty DeviceProperty = DependencyProperty.Register("Device", typeof(AnalysisDevice), typeof(AnalysisDeviceEditor), new UIPropertyMetadata(new AnalysisDevice() { Name = "NewDevice", LogonUserList = new List<LogonUser>() }));
+        public static readonly DependencyProperty DeviceProperty = DependencyProperty.Register("Device", typeof(AnalysisDevice), typeof(AnalysisDeviceEditor), new UIPropertyMetadata(null));
 
         public Predicate<Welbetor.LS.CVPP.CVPPSchema.AnalysisDevice> CheckDuplicate
         {

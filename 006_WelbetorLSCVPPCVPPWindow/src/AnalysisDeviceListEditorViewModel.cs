@@ -57,7 +57,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         public void OnPropertyChanged(string name)
         {
 
-            if (Application.Current.Dispatcher.CheckAccess())
+            if (!Application.Current.Dispatcher.CheckAccess())
             {
                 Action action = new Action(delegate ()
                 {

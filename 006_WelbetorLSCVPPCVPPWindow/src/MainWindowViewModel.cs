@@ -41,6 +41,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             {
                 this.isUsingBackgroundMode = value;
                 this.OnPropertyChanged("IsUsingBackgroundMode");
+                this.OnPropertyChanged("IsEnableBackgroundMode");
             }
         }
 

@@ -65,9 +65,6 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             PostProcessListControlViewModel postViewModel = new PostProcessListControlViewModel();
             this.DataContext = postViewModel;
 
-            this.readThread = new Thread(SearchFile);
-            this.readThread.Start();
-
             CommandBase.Instance.AddedWorkListEvent += this.AddedWorkListEvent;
             CommandBase.Instance.RemovedWorkListEvent += this.RemovedWorkListEvent;
             CommandBase.Instance.StartPostProcessEvent += this.Instance_StartPostProcessEvent;
@@ -76,6 +73,11 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             CommandBase.Instance.UpdateWorkListItemEvent += this.Instance_UpdateWorkListItemEvent;
             this.postProcessListView.SelectionChanged += PostProcessListView_SelectionChanged;
             this.isDisposed = false;
+
+            // The loader starts after the subscriptions, so a folder added meanwhile is in the
+            // snapshot, in an event, or in both (then added once).
+            this.readThread = new Thread(SearchFile);
+            this.readThread.Start();
         }
 
         /// <summary>
@@ -110,9 +112,10 @@ namespace Welbetor.LS.CVPP.CVPPWindow
                                 item.ProgressValue = workingItem.ProgressValue;
                             }
                         };
-                        // The synchronous Invoke uses the same priority as the earlier BeginInvoke
-                        // adds, so it runs after them and GetItem can find the working job's item.
-                        Application.Current.Dispatcher.Invoke(action, null);
+                        // The synchronous Invoke is given the same Normal priority as the earlier
+                        // BeginInvoke adds, so it runs after them and GetItem can find the working
+                        // job's item.
+                        Application.Current.Dispatcher.Invoke(action, System.Windows.Threading.DispatcherPriority.Normal, null);
                     }
                 }
             }
@@ -127,7 +130,8 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         {
             Action<PostProcessListWorkItemViewModel> addItem = (model) =>
             {
-                this.ViewModel.WorkList.Add(model);
+                if (this.ViewModel.GetItem(model.PostProcess.Key) == null)
+                    this.ViewModel.WorkList.Add(model);
             };
             try
             {

@@ -280,7 +280,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             string ppFilePath = System.IO.Path.Combine(ParameterFolder, ppFileName);
 
             // 上書きは、すでにファイルが存在する場合は上書き確認
-            if ((oldFilePath != ppFilePath) && System.IO.File.Exists(ppFilePath))
+            if (!string.Equals(oldFilePath, ppFilePath, StringComparison.OrdinalIgnoreCase) && System.IO.File.Exists(ppFilePath))
             {
                 isSaveOk = (System.Windows.MessageBoxResult.OK == System.Windows.MessageBox.Show(
                     this,
@@ -306,7 +306,9 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             this.IsSaveAs = false;
 
             // 上書きの場合、名前が変わっていると古いEditorファイルを消す必要がある
-            if ((oldFilePath != ppFilePath) && System.IO.File.Exists(oldFilePath))
+            // Paths are compared ignoring case as Windows does, so a case-only rename keeps the
+            // file just saved.
+            if (!string.Equals(oldFilePath, ppFilePath, StringComparison.OrdinalIgnoreCase) && System.IO.File.Exists(oldFilePath))
             {
                 System.IO.File.Delete(oldFilePath);
             }

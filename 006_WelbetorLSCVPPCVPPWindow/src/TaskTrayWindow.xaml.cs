@@ -29,6 +29,8 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         private Timer iconTimer;
         private int iconCounter = 0;
         private AppStatus tempStatus;
+        // Timer ticks run on pool threads; this lock keeps a tick and DisposeIconTimer in turn.
+        private readonly object iconLock = new object();
         private WndProcWrapper wndProcWrapper;
 
         #region 初期化・終了処理
@@ -257,15 +259,24 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         /// </summary>
         private void IconTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            var names = (tempStatus == AppStatus.Processing) ? busyIconNames : busy_backIconNames;
-            // iconCounter runs past the last index and wraps here. For four frames the shown
-            // indexes go 1, 2, 3, 0, 1 and so on.
-            if (iconCounter >= names.Length)
+            lock (iconLock)
             {
-                iconCounter = 0;
+                // A tick of a timer already stopped for a newer status, or for Dispose, is
+                // dropped, so it cannot overwrite that status's icon or use disposed icons.
+                if (sender != iconTimer)
+                {
+                    return;
+                }
+                var names = (tempStatus == AppStatus.Processing) ? busyIconNames : busy_backIconNames;
+                // iconCounter runs past the last index and wraps here. For four frames the shown
+                // indexes go 1, 2, 3, 0, 1 and so on.
+                if (iconCounter >= names.Length)
+                {
+                    iconCounter = 0;
+                }
+                notifyIcon.Icon = iconDic[names[iconCounter]];
+                iconCounter++;
             }
-            notifyIcon.Icon = iconDic[names[iconCounter]];
-            iconCounter++;
         }
 
         /// <summary>
@@ -399,6 +410,9 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         /// </summary>
         public void Dispose()
         {
+            // The timer is stopped first, so no tick uses the icons disposed below.
+            DisposeIconTimer();
+
             try
             {
                 // Hiding before Dispose removes the icon from the tray at once. The icon is
@@ -419,10 +433,6 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             {
             }
 
-            // This runs outside the try, so the timer is stopped and unhooked even if icon cleanup
-            // threw.
-            DisposeIconTimer();
-
             CommandBase.Instance.ChangeAppStatusEvent -= Instance_ChangeAppStatusEvent;
 
             // The hook belongs to the UI thread's window, so it is disposed through the
@@ -442,12 +452,15 @@ namespace Welbetor.LS.CVPP.CVPPWindow
 
         private void DisposeIconTimer()
         {
-            if (iconTimer != null)
+            lock (iconLock)
             {
-                iconTimer.Stop();
-                iconTimer.Elapsed -= IconTimer_Elapsed;
-                iconTimer.Dispose();
-                iconTimer = null;
+                if (iconTimer != null)
+                {
+                    iconTimer.Stop();
+                    iconTimer.Elapsed -= IconTimer_Elapsed;
+                    iconTimer.Dispose();
+                    iconTimer = null;
+                }
             }
         }
     }
