@@ -43,5 +43,17 @@ namespace CVPostProcessor.Tests
 				Assert.False(accessor.ResumePostProcess().Result);
 			}
 		}
+
+		[Fact]
+		public void ServerStartsAgainAfterDispose()
+		{
+			ClassRefObject served = new CVPPRefObject { checkAnalysisDevicesFunc = () => true };
+			var server = new IPCServerManager();
+			Assert.True(server.CreateServer(ref served));
+			server.Dispose();
+			served = new CVPPRefObject { checkAnalysisDevicesFunc = () => true };
+			Assert.True(server.CreateServer(ref served));
+			server.Dispose();
+		}
 	}
 }

@@ -89,7 +89,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
 
 
                 // This reads the local applicationSetting. On the catch path the default setting's
-                // devices are never added, and devices added before an exception stay in the list.
+                // devices are added there.
                 foreach (AnalysisDevice analysisDevice in applicationSetting.ConditionParameter.AnalysisDevices.DeviceList) {
                     startupModel.ApplicationModel.AnalysisControlModel.AnalysisDevices.Add(analysisDevice);
                 }
@@ -104,6 +104,9 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
 
                     //-- 読込エラーの場合はファイルをバックアップして、設定をデフォルトに戻す
                     ErrorApplicationSettingAction(startupModel.ApplicationModel.ApplicationSetting);
+                    foreach (AnalysisDevice analysisDevice in startupModel.ApplicationModel.ApplicationSetting.ConditionParameter.AnalysisDevices.DeviceList) {
+                        startupModel.ApplicationModel.AnalysisControlModel.AnalysisDevices.Add(analysisDevice);
+                    }
                 } else {
                     Application.Current.Shutdown(-1);
                     return;

@@ -77,9 +77,12 @@ namespace Welbetor.LS.CVPP.CVPPUtil
 				di = di.Parent;
 			}
 			ulong free, total, totalFree;
-			// The return value of the call is not checked, so on failure free keeps its default of
-			// 0 and the check reports no space.
-			WinAPI.GetDiskFreeSpaceEx(di.FullName, out free, out total, out totalFree);
+			// A failed query (no access rights, unreachable share) is reported with its own error,
+			// not as zero free space.
+			if (!WinAPI.GetDiskFreeSpaceEx(di.FullName, out free, out total, out totalFree))
+			{
+				throw new System.ComponentModel.Win32Exception();
+			}
 			// byte/1024^2でバイトメガイトに変換する。
 			return free / 1048576.0;
 		}

@@ -30,9 +30,10 @@ namespace Welbetor.LS.CVPP.CVPPUtil
                 return null;
             }
             XmlSchemaSet schemaSet = new XmlSchemaSet();
-            // The XmlTextReader is never closed here, so the schema file handle stays open until
-            // the reader is collected.
-            schemaSet.Add(ns_uri, new XmlTextReader(path));
+            using (var reader = new XmlTextReader(path))
+            {
+                schemaSet.Add(ns_uri, reader);
+            }
             return schemaSet;
         }
 

@@ -200,7 +200,7 @@ namespace Welbetor.LS.CVPP.MeasurementIPCModel
 
             try
             {
-                Process process = new Process();
+                using Process process = new Process();
                 process.StartInfo = new ProcessStartInfo
                 {
                     FileName = exeFilePath,

@@ -56,8 +56,9 @@ namespace Welbetor.LS.CVPP.MeasurementIPCModel
             try
             {
 
-                LifetimeServices.LeaseTime = TimeSpan.Zero;
-                LifetimeServices.RenewOnCallTime = TimeSpan.Zero;
+                // The lifetime settings may be set only once per process: a second start leaves them.
+                if (LifetimeServices.LeaseTime != TimeSpan.Zero) LifetimeServices.LeaseTime = TimeSpan.Zero;
+                if (LifetimeServices.RenewOnCallTime != TimeSpan.Zero) LifetimeServices.RenewOnCallTime = TimeSpan.Zero;
                 Hashtable properties = new Hashtable();
                 properties.Add("name", name);
                 properties.Add("portName", name);
@@ -100,6 +101,8 @@ namespace Welbetor.LS.CVPP.MeasurementIPCModel
             {
                 if (refObject != null)
                 {
+                    // Frees its URI so that CreateServer can publish again.
+                    RemotingServices.Disconnect(refObject);
                     refObject.Dispose();
                     refObject = null;
 

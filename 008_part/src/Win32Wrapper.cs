@@ -61,12 +61,11 @@ namespace Welbetor.LS.CVPP. CellLibrarianAgent
                         ptr_info2 = Marshal.AllocCoTaskMem(bufferSize);
                         nret = WNetGetUniversalName(path_src, UNIVERSAL_NAME_INFO_LEVEL, ptr_info2, ref bufferSize);
 
-                        // The structure holds a pointer to a string inside the same buffer, so it
-                        // must be read before the buffer is freed.
-                        var uni_info = (UNIVERSAL_NAME_INFO)Marshal.PtrToStructure(ptr_info2, typeof(UNIVERSAL_NAME_INFO));
-
                         if (nret == NO_ERROR)
                         {
+                            // The structure holds a pointer to a string inside the same buffer, so it
+                            // must be read before the buffer is freed.
+                            var uni_info = (UNIVERSAL_NAME_INFO)Marshal.PtrToStructure(ptr_info2, typeof(UNIVERSAL_NAME_INFO));
                             path_dst = uni_info.lpUniversalName;
                             return path_dst;
                         }
@@ -80,6 +79,7 @@ namespace Welbetor.LS.CVPP. CellLibrarianAgent
                         Marshal.FreeCoTaskMem(ptr_info2);
                     }
 
+                case ERROR_NOT_SUPPORTED:
                 case ERROR_BAD_DEVICE:
                 case ERROR_NOT_CONNECTED:
                     // These codes mean the path is not on a mapped network drive, so it is
