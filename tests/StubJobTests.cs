@@ -178,6 +178,12 @@ namespace CVPostProcessor.Tests
 			}
 		}
 
+		[Fact]
+		public void ToolThatCannotStartIsReportedAsNotStarted()
+		{
+			Assert.False(new ProcessManager().InitializeProcessManager(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".exe"), "/IPCServerMode"));
+		}
+
 		[Theory]
 		[InlineData(false)]
 		[InlineData(true)]

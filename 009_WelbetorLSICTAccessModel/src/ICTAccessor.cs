@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Diagnostics;
 using Welbetor.LS.ICT.AccessModel.Properties;
 
@@ -24,6 +25,11 @@ namespace Welbetor.LS.ICT.AccessModel
         private string exeFilePath;
 
         private bool isSuspending;
+
+        /// <summary>
+        /// The last queued output line; each line waits for the one before it.
+        /// </summary>
+        private Task messageTask = Task.CompletedTask;
 
         //=======================================================
         //  シングルトンインスタンス
@@ -307,7 +313,7 @@ namespace Welbetor.LS.ICT.AccessModel
                 int count = 0;
                 // The remote object can appear a little after the startup line, so this polls
                 // every 100 ms; after about 31 tries, roughly 3.1 seconds, the start is treated as
-                // failed.
+                // failed and the launched tool is ended.
                 while(result && !this.refObjectAccessor.IsAvailable)
                 {
                     Thread.Sleep(100);
@@ -316,6 +322,7 @@ namespace Welbetor.LS.ICT.AccessModel
                     if (count > 30)
                     {
                         result = false;
+                        this.processManager.ExitProcess();
                     }
                 }
 
@@ -348,11 +355,18 @@ namespace Welbetor.LS.ICT.AccessModel
                     ResultObj callResult = this.refObjectAccessor.ExitApplication();
                     if (!callResult.Result)
                     {
-                        // If the polite exit request fails, the process is killed instead; either
-                        // way the wait below is capped at 3 seconds.
-                        this.processManager.ExitProcess();
+                        // If the polite exit request fails, the tool's process is killed instead,
+                        // whoever started it; either way the wait below is capped at 3 seconds.
+                        try
+                        {
+                            target.Kill();
+                        }
+                        catch
+                        {
+                        }
                     }
                     target.WaitForExit(3000);
+                    target.Dispose();
                 }
 
             }
@@ -387,14 +401,14 @@ namespace Welbetor.LS.ICT.AccessModel
         private void SendMessage(string message)
         {
             // Each output line is handled on the thread pool so a slow callback never blocks the
-            // reader of the child's standard output.
+            // reader of the child's standard output; the lines are handled in the order they came.
             WaitCallback callback = new WaitCallback(
                 delegate(object obj)
                 {
                     this.SendMessage_Main((string)obj);
                 }
                 );
-            ThreadPool.QueueUserWorkItem(callback, message);
+            this.messageTask = this.messageTask.ContinueWith(task => callback(message), TaskScheduler.Default);
         }
 
 

@@ -19,6 +19,11 @@ namespace Welbetor.LS.ICT.AccessModel
 
             bool completeInitialize = false;
 
+            /// <summary>
+            /// Set while the child's output is read asynchronously; only then may the read be cancelled.
+            /// </summary>
+            bool readingOutput = false;
+
             public Action<string> SendLog = delegate(string message)
             {
                 return;
@@ -53,6 +58,7 @@ namespace Welbetor.LS.ICT.AccessModel
             {
                 this.waitingInitialize = true;
                 this.completeInitialize = false;
+                this.readingOutput = false;
                 this.target = new Process
                 {
                     StartInfo = new ProcessStartInfo
@@ -76,6 +82,7 @@ namespace Welbetor.LS.ICT.AccessModel
                     this.target.OutputDataReceived += new DataReceivedEventHandler(process_OutputDataInitializeReceived);
                     this.target.Start();
                     this.target.BeginOutputReadLine();
+                    this.readingOutput = true;
 
                     // Blocks until the child prints its success or failure line or exits; no
                     // timeout applies, so a child that never prints either keeps waiting.
@@ -91,8 +98,9 @@ namespace Welbetor.LS.ICT.AccessModel
                 finally
                 {
                     // Initial reading is stopped before the normal handler is attached, so each
-                    // line goes to one handler only.
-                    this.target.CancelOutputRead();
+                    // line goes to one handler only. A start that threw began no reading.
+                    if (this.readingOutput) this.target.CancelOutputRead();
+                    this.readingOutput = false;
                     this.target.OutputDataReceived -= new DataReceivedEventHandler(process_OutputDataInitializeReceived);
                 }
 
@@ -100,6 +108,7 @@ namespace Welbetor.LS.ICT.AccessModel
                 {
                     this.target.OutputDataReceived += new DataReceivedEventHandler(process_OutputDataReceived);
                     this.target.BeginOutputReadLine();
+                    this.readingOutput = true;
                 }
                 else
                 {
@@ -178,7 +187,8 @@ namespace Welbetor.LS.ICT.AccessModel
             {
                 if (this.target != null)
                 {
-                    this.target.CancelOutputRead();
+                    if (this.readingOutput) this.target.CancelOutputRead();
+                    this.readingOutput = false;
                     this.target.OutputDataReceived -= new DataReceivedEventHandler(process_OutputDataReceived);
                     this.target.OutputDataReceived -= new DataReceivedEventHandler(process_OutputDataInitializeReceived);
                     this.target.Dispose();
