@@ -171,6 +171,8 @@ namespace CVPostProcessor.Tests
 				var request = new AMessageResult(Encoding.UTF8.GetString(device.Receive(ref from)), null);
 				var reply = Encoding.UTF8.GetBytes(new AnalysisMessageBase() { MessageNumber = 3006, Serial = request.Serial, Sender = MessageCommunicator.A, Receiver = MessageCommunicator.MP, LogonUser = "user1", Data = (int)AnalysisMessageData.NormalEnd, IncidentValues = new[] { "2" } }.ToString());
 				device.Send(reply, reply.Length, from);
+				// The reply completes the request before the caller waits for it.
+				WaitFor(() => result.Result != null);
 				result.Wait();
 
 				Assert.True(result.Result.Result);

@@ -387,7 +387,7 @@ namespace Welbetor.LS.BTS.Schema {
                     sb.Append(this.LightSourceName[i] + ",");
                     lightSourceNameList.Add(this.LightSourceName[i]);
                 }
-                sb.Remove(sb.Length - 1, 1);
+                if (sb.Length > 0) sb.Remove(sb.Length - 1, 1);
             }
             return sb.ToString();
         }
@@ -423,26 +423,26 @@ namespace Welbetor.LS.BTS.Schema {
 
         public override string ToString() {
             string tmpL = "";
-            for (int lCount = 0; lCount < LightSourceName.Length; lCount++) {
+            for (int lCount = 0; lCount < (LightSourceName?.Length ?? 0); lCount++) {
                 tmpL = tmpL + "LightSourceName[" + lCount.ToString() + "]: " + LightSourceName[lCount];
             }
-            return tmpL + ", Ch: " + Ch.ToString() + ", Target: " + Target.ToString() + ", Method: " + Method + ", Objective: " + Objective.ToString() + ", Magnification: " + Magnification.ToString()
-                        + ", Acquisition: " + Acquisition.ToString() + ", ExposureTime: " + ExposureTime.ToString() + ", EMGain: " + EMGain.ToString() + ", Binning: " + Binning.ToString()
-                        + ", Color: " + Color.ToString() + ", MinLevel: " + MinLevel.ToString() + ", MaxLevel: " + MaxLevel.ToString();
+            return tmpL + ", Ch: " + Ch.ToString() + ", Target: " + Target + ", Method: " + Method + ", Objective: " + Objective + ", Magnification: " + Magnification.ToString()
+                        + ", Acquisition: " + Acquisition + ", ExposureTime: " + ExposureTime.ToString() + ", EMGain: " + EMGain.ToString() + ", Binning: " + Binning.ToString()
+                        + ", Color: " + Color + ", MinLevel: " + MinLevel.ToString() + ", MaxLevel: " + MaxLevel.ToString();
         }
 
         public string ToString(string SEP) {
             string rt = "";
-            foreach (string ai in LightSourceName) {
+            foreach (string ai in LightSourceName ?? new string[0]) {
                 rt += ai + ", ";
             }
             return "--- Channel " + Ch + " ---" + SEP
-                + "Target: " + Target.ToString() + SEP
+                + "Target: " + Target + SEP
                 + "[Acquisition system configuration]" + SEP
                 + "Method: " + Method + SEP
                 + "LightSource: " + rt + SEP
-                + "ObjectiveLense: " + Objective.ToString() + SEP
-                + "AcquisitionFilter: " + Acquisition.ToString() + SEP
+                + "ObjectiveLense: " + Objective + SEP
+                + "AcquisitionFilter: " + Acquisition + SEP
                 + "[Camera]" + SEP
                 + "ExposureTime: " + ExposureTime + SEP
                 + "Gain: " + EMGain + SEP
@@ -744,7 +744,7 @@ namespace Welbetor.LS.BTS.Schema {
         /// 該当しない場合はnullを返す。
         /// </summary>
         public MeasurementChannel GetChannel(int chNumber) {
-            foreach (MeasurementChannel m in this.MeasurementChannel) {
+            foreach (MeasurementChannel m in this.MeasurementChannel ?? new MeasurementChannel[0]) {
                 if (m.Ch == chNumber) {
                     return m;
                 }
@@ -754,8 +754,8 @@ namespace Welbetor.LS.BTS.Schema {
 
 
         public override string ToString() {
-            return "OperatorName=" + OperatorName.ToString() + ", Title=" + Title.ToString() + ", Application=" + Application.ToString() + ", BeginTime=" + BeginTime.ToString() + ", EndTime=" + EndTime.ToString()
-                    + ", MeasurementSettingFileName=" + MeasurementSettingFileName.ToString() + ", ColumnCount=" + ColumnCount.ToString() + ", RowCount=" + RowCount.ToString()
+            return "OperatorName=" + OperatorName + ", Title=" + Title + ", Application=" + Application + ", BeginTime=" + BeginTime.ToString() + ", EndTime=" + EndTime.ToString()
+                    + ", MeasurementSettingFileName=" + MeasurementSettingFileName + ", ColumnCount=" + ColumnCount.ToString() + ", RowCount=" + RowCount.ToString()
                     + ", TimePointCount=" + TimePointCount.ToString() + ", FieldCount=" + FieldCount.ToString() + ", ZCount=" + ZCount.ToString();
         }
 

@@ -977,7 +977,7 @@ namespace Welbetor.LS.BTS.Schema {
         {
             get
             {
-                return this.Ch.ToArray();
+                return (this.Ch ?? new int[0]).ToArray();
             }
         }
 	}

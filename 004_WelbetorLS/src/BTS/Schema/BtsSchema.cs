@@ -169,7 +169,7 @@ namespace Welbetor.LS.BTS.Schema {
         [System.Xml.Serialization.XmlIgnore()]
         public int[] ChList {
             get {
-                return this.Ch.ToArray();
+                return (this.Ch ?? new int[0]).ToArray();
             }
         }
     }
