@@ -5,7 +5,7 @@ using System.ServiceModel;
 
 using AgentSoftware.Api;
 
-namespace Welbetor.LS.CVPP. CellLibrarianAgent
+namespace Welbetor.LS.CVPP.CellLibrarianAgent
 {
     /// <summary>
     /// Wraps one channel factory to the local agent service; each call opens its own channel and

@@ -1,4 +1,4 @@
-namespace Welbetor.LS.CVPP. CellLibrarianAgent
+namespace Welbetor.LS.CVPP.CellLibrarianAgent
 {
     /// <summary>
     /// OK must stay last; the remaining values are failure reasons, reported in the order

@@ -1,6 +1,6 @@
 using AgentSoftware.Api;
 
-namespace Welbetor.LS.CVPP. CellLibrarianAgent
+namespace Welbetor.LS.CVPP.CellLibrarianAgent
 {
     /// <summary>
     /// SessionInfo is null when the agent could not be reached.

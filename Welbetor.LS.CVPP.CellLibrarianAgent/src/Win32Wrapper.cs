@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace Welbetor.LS.CVPP. CellLibrarianAgent
+namespace Welbetor.LS.CVPP.CellLibrarianAgent
 {
     public static class Win32Wrapper
     {
