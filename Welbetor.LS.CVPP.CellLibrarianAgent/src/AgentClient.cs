@@ -128,10 +128,10 @@ namespace Welbetor.LS.CVPP.CellLibrarianAgent
         /// </summary>
         private bool CompareHost(string hostNameOrAddress1, string hostNameOrAddress2)
         {
-            var adresses1 = Dns.GetHostAddresses(hostNameOrAddress1);
-            var adresses2 = Dns.GetHostAddresses(hostNameOrAddress2);
+            var addresses1 = Dns.GetHostAddresses(hostNameOrAddress1);
+            var addresses2 = Dns.GetHostAddresses(hostNameOrAddress2);
 
-            return adresses2.Intersect(adresses1).Count() > 0;
+            return addresses2.Intersect(addresses1).Count() > 0;
         }
 
         private OmeroSessionDetails GetSessionDetails()
