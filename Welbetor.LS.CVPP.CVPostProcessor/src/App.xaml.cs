@@ -115,7 +115,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
 
             // BTSフォルダの再設定
             var setting = startupModel.ApplicationModel.ApplicationSetting;
-            SetBTSSettingFolderToEnviomentModel(setting);
+            SetBTSSettingFolderToEnvironmentModel(setting);
 
             //--EnvironmentModel.ConditionParamper初期化(本体稼働ソフトとの連携で使用される)
             var conditionParam = startupModel.ApplicationModel.ApplicationSetting.ConditionParameter;
@@ -274,12 +274,12 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
 
 
         /// <summary>
-        /// EnviomentModelのBTS設定情報にBTSSetting.xmlの情報を挿げ替え
+        /// EnvironmentModelのBTS設定情報にBTSSetting.xmlの情報を挿げ替え
         ///   1. 本体装置起動後にBTSSetting.xmlが更新された場合に必要
         ///
         /// </summary>
         /// <param name="setting">ApplicationSetting</param>
-        private void SetBTSSettingFolderToEnviomentModel(ApplicationSetting setting) {
+        private void SetBTSSettingFolderToEnvironmentModel(ApplicationSetting setting) {
             // This must run after the setting is final, because both folder lookups read its
             // FolderInfoDic.
             EnvironmentModel.DataFolder = setting.FolderInfoList.FolderInfoDic[FolderInfo.PostProcessFolderKey].ProvisionalFolder;
