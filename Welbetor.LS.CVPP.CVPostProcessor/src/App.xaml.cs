@@ -114,8 +114,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
             }
 
             // BTSフォルダの再設定
-            var setting = startupModel.ApplicationModel.ApplicationSetting;
-            SetBTSSettingFolderToEnvironmentModel(setting);
+            SetBTSSettingFolderToEnvironmentModel(startupModel.ApplicationModel.ApplicationSetting);
 
             //--EnvironmentModel.ConditionParamper初期化(本体稼働ソフトとの連携で使用される)
             var conditionParam = startupModel.ApplicationModel.ApplicationSetting.ConditionParameter;
@@ -148,8 +147,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
 
 
             //--Log設定
-            var desamilizedSoftwareLogParameter = startupModel.ApplicationModel.ApplicationSetting.SoftwareLogParameter;
-            startupModel.ApplicationModel.LogAccessWrapper.InitializeLogAccessWrapper(desamilizedSoftwareLogParameter);
+            startupModel.ApplicationModel.LogAccessWrapper.InitializeLogAccessWrapper(startupModel.ApplicationModel.ApplicationSetting.SoftwareLogParameter);
             // The command and process singletons share this wrapper, and it is assigned before the
             // open check. If the log file cannot be opened, startup stops anyway.
             CommandBase.Instance.LogAccessWrapper = startupModel.ApplicationModel.LogAccessWrapper;
@@ -169,8 +167,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
 
             //--起動処理
             string errorMsg;
-            bool result = StartupApplication(startupModel, out errorMsg);
-            if (result) {
+            if (StartupApplication(startupModel, out errorMsg)) {
                 startupModel.ApplicationModel.LogAccessWrapper.WriteLog(Logger.Level.Info, "Initialization completed", "");
             } else {
                 startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Error, errorMsg);
