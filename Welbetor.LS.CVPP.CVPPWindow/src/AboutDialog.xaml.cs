@@ -12,9 +12,9 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         {
             InitializeComponent();
 
-            this.titleText.Text = VersionInfoCollecter.AssemblyTitle;
-            this.productText.Text = VersionInfoCollecter.AssemblyProduct;
-            this.versionText.Text = "Version " + VersionInfoCollecter.AssemblyVersion;
+            this.titleText.Text = VersionInfoCollector.AssemblyTitle;
+            this.productText.Text = VersionInfoCollector.AssemblyProduct;
+            this.versionText.Text = "Version " + VersionInfoCollector.AssemblyVersion;
         }
     }
 }

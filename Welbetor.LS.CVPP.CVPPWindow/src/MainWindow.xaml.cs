@@ -412,12 +412,12 @@ namespace Welbetor.LS.CVPP.CVPPWindow
                 }
                 else
                 {
-                    System.Windows.MessageBox.Show(MessageResource.Failed_Stop_Analysis_Receiver, VersionInfoCollecter.AssemblyTitle, MessageBoxButton.OK, MessageBoxImage.Error);
+                    System.Windows.MessageBox.Show(MessageResource.Failed_Stop_Analysis_Receiver, VersionInfoCollector.AssemblyTitle, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
             else
             {
-                System.Windows.MessageBox.Show(MessageResource.APP_Reload_Error_Setting_File, VersionInfoCollecter.AssemblyTitle, MessageBoxButton.OK, MessageBoxImage.Error);
+                System.Windows.MessageBox.Show(MessageResource.APP_Reload_Error_Setting_File, VersionInfoCollector.AssemblyTitle, MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 

@@ -99,7 +99,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
                 sb.AppendLine(MessageResource.APP_Start_Default_Value);
                 // OK resets to defaults and backs up the broken file. Cancel ends the application
                 // with exit code -1.
-                if (MessageBox.Show(sb.ToString(), VersionInfoCollecter.AssemblyTitle, MessageBoxButton.OKCancel, MessageBoxImage.Error) == MessageBoxResult.OK) {
+                if (MessageBox.Show(sb.ToString(), VersionInfoCollector.AssemblyTitle, MessageBoxButton.OKCancel, MessageBoxImage.Error) == MessageBoxResult.OK) {
                     startupModel.ApplicationModel.ApplicationSetting = ApplicationSetting.GetDefaultValueApplicationSetting();
 
                     //-- 読込エラーの場合はファイルをバックアップして、設定をデフォルトに戻す
@@ -126,7 +126,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
             try {
                 //--テンプレートパラメータがなければ、ダミーデータをインストールフォルダからコピーする
                 if (!File.Exists(EnvironmentModel.TemplatePostProcessParameterPath)) {
-                    var sourcePath = Path.Combine(VersionInfoCollecter.AssemblyFolder, EnvironmentModel.TemplatePostProcessParameterFileName);
+                    var sourcePath = Path.Combine(VersionInfoCollector.AssemblyFolder, EnvironmentModel.TemplatePostProcessParameterFileName);
                     // The copy happens only when the template is missing, so an existing user
                     // template is never overwritten.
                     File.Copy(sourcePath, EnvironmentModel.TemplatePostProcessParameterPath);
@@ -140,7 +140,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
                 // ユーザフォルダ等に書込みができない場合テンプレートファイルのコピー処理でエラー発生
                 Logger.Instance.Write(Logger.Level.Error, ex.ToString());
                 // A failed template copy is fatal, unlike a failed default post-process read.
-                MessageBox.Show(MessageResource.Failed_Copy_Template_File, VersionInfoCollecter.AssemblyTitle, MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(MessageResource.Failed_Copy_Template_File, VersionInfoCollector.AssemblyTitle, MessageBoxButton.OK, MessageBoxImage.Error);
                 Application.Current.Shutdown(-1);
                 return;
             }
@@ -153,7 +153,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
             CommandBase.Instance.LogAccessWrapper = startupModel.ApplicationModel.LogAccessWrapper;
             ProcessExecution.Instance.LogAccessWrapper = startupModel.ApplicationModel.LogAccessWrapper;
             if (!startupModel.ApplicationModel.LogAccessWrapper.IsOpenLogFile) {
-                MessageBox.Show(MessageResource.Create_Log_File_NG, VersionInfoCollecter.AssemblyTitle, MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(MessageResource.Create_Log_File_NG, VersionInfoCollector.AssemblyTitle, MessageBoxButton.OK, MessageBoxImage.Error);
                 Application.Current.Shutdown(-1);
                 return;
             }
@@ -171,7 +171,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
                 startupModel.ApplicationModel.LogAccessWrapper.WriteLog(Logger.Level.Info, "Initialization completed", "");
             } else {
                 startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Error, errorMsg);
-                MessageBox.Show(MessageResource.APP_Startup_Error, VersionInfoCollecter.AssemblyTitle, MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(MessageResource.APP_Startup_Error, VersionInfoCollector.AssemblyTitle, MessageBoxButton.OK, MessageBoxImage.Error);
                 Application.Current.Shutdown(-1);
             }
         }
@@ -199,7 +199,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
                 // continues.
                 if (!startupModel.MainController.ReadDefaultPostParamter(appSetting.JobControllerParameter.DefaultPostProcessPath)) {
                     startupModel.MainController.ChangeDefaultPostProcess("");
-                    MessageBox.Show(MessageResource.Read_Default_Post_Process_File_NG, VersionInfoCollecter.AssemblyTitle, MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(MessageResource.Read_Default_Post_Process_File_NG, VersionInfoCollector.AssemblyTitle, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
 
 

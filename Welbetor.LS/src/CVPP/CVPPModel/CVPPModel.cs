@@ -410,7 +410,7 @@ namespace Welbetor.LS.CVPP.CVPPModel {
             // effect, so even a read-only path lookup touches the disk.
             get {
                 string path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-                string applicationPath = path + DSC.ToString() + "Welbetor" + DSC.ToString() + VersionInfoCollecter.AssemblyProduct;
+                string applicationPath = path + DSC.ToString() + "Welbetor" + DSC.ToString() + VersionInfoCollector.AssemblyProduct;
                 if (!Directory.Exists(applicationPath))
                 {
                     Directory.CreateDirectory(applicationPath);
@@ -436,7 +436,7 @@ namespace Welbetor.LS.CVPP.CVPPModel {
             // created here.
             get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) 
                                     + DSC.ToString() + "Welbetor"
-                                    + DSC.ToString() + VersionInfoCollecter.AssemblyProduct,
+                                    + DSC.ToString() + VersionInfoCollector.AssemblyProduct,
                                       ApplicationSetting.File_Name); }
         }
 

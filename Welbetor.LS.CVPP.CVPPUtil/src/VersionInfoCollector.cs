@@ -7,7 +7,7 @@ namespace Welbetor.LS.CVPP.CVPPUtil
 	/// <summary>
 	/// 実行アセンブリのバージョン情報を取得します。
 	/// </summary>
-	public static class VersionInfoCollecter
+	public static class VersionInfoCollector
 	{
 		private static Assembly EntryAssembly
 		{
