@@ -116,7 +116,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         }
 
         // analysis device editor
-        public AnalysisDeviceListEditor AnalysisDeviceEditor
+        public AnalysisDeviceListEditor AnalysisDeviceListEditor
         {
             get { return this.analysisDeviceListEditor; }
             set { this.analysisDeviceListEditor = value; }
@@ -328,7 +328,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
                         Owner = owner,
                         ParameterFolder = EnvironmentModel.ParameterFolderPath
                     };
-                    this.postProcessParameterEditor.Closed += new EventHandler(editor_Closed);
+                    this.postProcessParameterEditor.Closed += new EventHandler(postProcessParameterEditor_Closed);
                     if (!isEdit)
                     {
                         if (path == null)
@@ -352,8 +352,8 @@ namespace Welbetor.LS.CVPP.CVPPWindow
                 writePath = this.postProcessParameterEditor.WriteFilePath;
                 isSaveAs = this.postProcessParameterEditor.IsSaveAs;
 
-                // Cleared here rather than in editor_Closed, so the next call creates a fresh
-                // editor.
+                // Cleared here rather than in postProcessParameterEditor_Closed, so the next call
+                // creates a fresh editor.
                 this.postProcessParameterEditor = null;
 
                 // 保存が完了した場合
@@ -381,7 +381,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
                 {
                     this.analysisDeviceListEditor = new AnalysisDeviceListEditor() { Owner = owner };
                     this.analysisDeviceListEditor.Initialize();
-                    this.analysisDeviceListEditor.Closed += new EventHandler(analysisDeviceEditor_Closed);
+                    this.analysisDeviceListEditor.Closed += new EventHandler(analysisDeviceListEditor_Closed);
 
                     // A null result counts as false.
                     var retEditor = this.analysisDeviceListEditor.ShowDialog().GetValueOrDefault();
@@ -493,11 +493,11 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             {
                 try
                 {
-                    string takedpath = (string)obj;
-                    if (Directory.Exists(takedpath))
-                        Process.Start("Explorer.exe", takedpath);
+                    string folderPath = (string)obj;
+                    if (Directory.Exists(folderPath))
+                        Process.Start("Explorer.exe", folderPath);
                     else
-                        throw new DirectoryNotFoundException(takedpath);
+                        throw new DirectoryNotFoundException(folderPath);
                 }
                 catch
                 {
@@ -617,16 +617,16 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             this.pppEasyEditor = null;
         }
 
-        private void editor_Closed(object sender, EventArgs e)
+        private void postProcessParameterEditor_Closed(object sender, EventArgs e)
         {
             // The field is left set on purpose. ShowPostProcessParameterEditor still reads
             // WriteFilePath and IsSaveAs after the dialog closes, and then clears it.
-            this.postProcessParameterEditor.Closed -= new EventHandler(editor_Closed);
+            this.postProcessParameterEditor.Closed -= new EventHandler(postProcessParameterEditor_Closed);
         }
 
-        private void analysisDeviceEditor_Closed(object sender, EventArgs e)
+        private void analysisDeviceListEditor_Closed(object sender, EventArgs e)
         {
-            this.analysisDeviceListEditor.Closed -= new EventHandler(analysisDeviceEditor_Closed);
+            this.analysisDeviceListEditor.Closed -= new EventHandler(analysisDeviceListEditor_Closed);
             this.analysisDeviceListEditor = null;
         }
 
@@ -656,7 +656,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         public void Dispose()
         {
             // Windows must be closed on the UI thread.
-            Action act = new Action(Dipose_Main);
+            Action act = new Action(DisposeMain);
             this.RunCurrentDispatcher(act);
             
             // remove event
@@ -670,7 +670,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         /// clears the field. The log event is removed last, so logs raised while windows close
         /// still reach the view model.
         /// </summary>
-        private void Dipose_Main()
+        private void DisposeMain()
         {
             // task tray view
             if (this.taskTrayWindow != null)
