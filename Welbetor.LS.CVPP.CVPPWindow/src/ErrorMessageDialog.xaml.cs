@@ -18,7 +18,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             InitializeComponent();
         }
 
-        public Level WorningLevel { get; set; }
+        public Level WarningLevel { get; set; }
 
         public string Message
         {

@@ -455,7 +455,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
         /// <param name="viewContinue">呼ばれたときに継続か中断か選択可能か</param>
         private static void AbortQueryToUser(Exception e, string message, bool viewContinue) {
             ErrorMessageDialog errDialog = new ErrorMessageDialog {
-                WorningLevel = ErrorMessageDialog.Level.ProcessAbort,
+                WarningLevel = ErrorMessageDialog.Level.ProcessAbort,
                 Title = "Internal Error",
                 Message = message,
                 Detail = "Unhandled Software Exception:" + Environment.NewLine + e.ToString(),
