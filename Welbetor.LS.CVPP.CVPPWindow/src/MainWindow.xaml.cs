@@ -19,7 +19,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         #region Fields
 
         private DispatcherTimer timer;
-        private object sync_objec = new object();
+        private object syncObject = new object();
         private int selectedPostProcessItemCount;
         private WindowController windowController;
 
@@ -52,7 +52,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             // Subscriptions and the view model are set up under the same lock the event handlers
             // take, so a handler raised during initialization waits until DataContext exists
             // instead of reading a null ViewModel.
-            lock (sync_objec)
+            lock (syncObject)
             {
                 CommandBase.Instance.ChangeSuspendModeEvent += Instance_ChangeSuspendModeEvent;
                 CommandBase.Instance.ChangeAppStatusEvent += Instance_ChangeAppStatusEvent;
@@ -105,7 +105,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         /// </summary>
         private void RemoveJob()
         {
-            List<TargetFolder> list = GetSelectItem();
+            List<TargetFolder> list = GetSelectedItems();
             if (list.Count > 0)
             {
                 string mes = "Remove Post-Process " + list.Count.ToString() + " item.";
@@ -129,7 +129,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         {
             // Backend events may arrive on worker threads; each handler only queues a UI update
             // through the dispatcher, and the lock serializes the queuing with Initialize.
-            lock (sync_objec)
+            lock (syncObject)
             {
                 Action action = new Action(() =>
                 {
@@ -144,15 +144,15 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             }
         }
 
-        private void Instance_ChangeAppStatusEvent(AppStatus arg1, AppStatus arg2)
+        private void Instance_ChangeAppStatusEvent(AppStatus oldStatus, AppStatus newStatus)
         {
-            lock (sync_objec)
+            lock (syncObject)
             {
                 Action action = new Action(() =>
                 {
                     // Only the new status (second argument) is shown; the previous status is
                     // ignored.
-                    ViewModel.AppStatus = arg2;
+                    ViewModel.AppStatus = newStatus;
                 });
                 System.Windows.Application.Current.Dispatcher.BeginInvoke(action);
             }
@@ -160,7 +160,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
 
         private void Instance_ChangeTerminateInWorkEvent(bool isTerminateInWork)
         {
-            lock (sync_objec)
+            lock (syncObject)
             {
                 // Working info is read on the raising thread before dispatching, so the UI update
                 // uses the state at event time rather than when the dispatcher runs it.
@@ -177,7 +177,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
 
         private void Instance_StartPostProcessEvent(PostProcess obj)
         {
-            lock (sync_objec)
+            lock (syncObject)
             {
                 // Stop Forcibly becomes available when a job starts only if a stop was already
                 // requested.
@@ -193,7 +193,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
 
         private void Instance_EndPostProcessEvent(PostProcess obj)
         {
-            lock (sync_objec)
+            lock (syncObject)
             {
                 var workingInfo = CommandBase.Instance.GetWorkingPostProcessInfo();
                 Action action = new Action(() =>
@@ -208,7 +208,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
 
         private void Instance_EffectiveSuspendModeEvent()
         {
-            lock (sync_objec)
+            lock (syncObject)
             {
                 Action action = new Action(() =>
                 {
@@ -220,7 +220,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
 
         private void Instance_UnEffectiveSuspendModeEvent()
         {
-            lock (sync_objec)
+            lock (syncObject)
             {
                 Action action = new Action(() =>
                 {
@@ -335,7 +335,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
 
         private void ResetButton_Click(object sender, RoutedEventArgs e)
         {
-            List<TargetFolder> list = GetSelectItem();
+            List<TargetFolder> list = GetSelectedItems();
             CommandBase.Instance.ResetStatusWorkList(list);
         }
 
@@ -363,17 +363,17 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         /// Builds a new TargetFolder list from the work list items whose IsSelected is set; returns
         /// an empty list when nothing is selected.
         /// </summary>
-        private List<TargetFolder> GetSelectItem()
+        private List<TargetFolder> GetSelectedItems()
         {
-            var work_folder = new List<TargetFolder>();
+            var selectedFolders = new List<TargetFolder>();
             foreach (var item in postProcessListControl.ViewModel.WorkList)
             {
                 if(item.IsSelected)
                 {
-                    work_folder.Add(item.PostProcess.CreateTargetFolder());
+                    selectedFolders.Add(item.PostProcess.CreateTargetFolder());
                 }
             }
-            return work_folder;
+            return selectedFolders;
         }
 
         #endregion
@@ -484,7 +484,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
 
         private void ResetStatusMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            List<TargetFolder> list = GetSelectItem();
+            List<TargetFolder> list = GetSelectedItems();
             CommandBase.Instance.ResetStatusWorkList(list);
         }
 
