@@ -15,7 +15,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
     /// </summary>
     public partial class TaskTrayWindow : Window, System.IDisposable
     {
-        private string tool_tip_prefix = "CV Post Processor - ";
+        private string toolTipPrefix = "CV Post Processor - ";
         private NotifyIcon notifyIcon;
 
         private Dictionary<string, Icon> iconDic = new Dictionary<string, Icon>();
@@ -23,12 +23,12 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         private string suspendIconName = "suspend";
         private string stopIconName = "stop";
         private string[] busyIconNames = new string[] { "busy1", "busy2", "busy3", "busy4" };
-        private string[] busy_backIconNames = new string[] { "busy_back1", "busy_back2", "busy_back3", "busy_back4" };
+        private string[] busyBackIconNames = new string[] { "busy_back1", "busy_back2", "busy_back3", "busy_back4" };
 
         // アイコン点滅用
         private Timer iconTimer;
         private int iconCounter = 0;
-        private AppStatus tempStatus;
+        private AppStatus currentStatus;
         // Timer ticks run on pool threads; this lock keeps a tick and DisposeIconTimer in turn.
         private readonly object iconLock = new object();
         private WndProcWrapper wndProcWrapper;
@@ -96,10 +96,10 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             // base.OnSourceInitialized. The WM_QUERYENDSESSION callback gets its answer from
             // TryExitPostProcess through CheckExitSoftware.
             wndProcWrapper = new WndProcWrapper(this);
-            wndProcWrapper.SetFunc_WM_QUERYENDSESSION(Test_WM_QUERYENDSESSION);
+            wndProcWrapper.SetFunc_WM_QUERYENDSESSION(OnQueryEndSession);
         }
 
-        private bool Test_WM_QUERYENDSESSION()
+        private bool OnQueryEndSession()
         {
             return CheckExitSoftware();
         }
@@ -126,7 +126,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             {
                 iconDic.Add(name, ResourceLoader.LoadIcon(assembly, resourceString, name + ".ico"));
             }
-            foreach (var name in busy_backIconNames)
+            foreach (var name in busyBackIconNames)
             {
                 iconDic.Add(name, ResourceLoader.LoadIcon(assembly, resourceString, name + ".ico"));
             }
@@ -204,8 +204,8 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             DisposeIconTimer();
 
             // Any previous blink timer is disposed first, so at most one timer advances
-            // iconCounter. tempStatus tells the timer handler which frame sequence to use.
-            tempStatus = newStatus;
+            // iconCounter. currentStatus tells the timer handler which frame sequence to use.
+            currentStatus = newStatus;
             if (newStatus == AppStatus.Waiting)
             {
                 notifyIcon.Icon = iconDic[idleIconName];
@@ -231,7 +231,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             }
             else if (newStatus == AppStatus.Processing_Background)
             {
-                notifyIcon.Icon = iconDic[busy_backIconNames[0]];
+                notifyIcon.Icon = iconDic[busyBackIconNames[0]];
                 iconCounter = 1;
                 iconTimer = new Timer
                 {
@@ -250,7 +250,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             // APP_Status_Str_Dic must hold every AppStatus, or this throws. NotifyIcon.Text
             // rejects more than 63 characters, and the 20-character prefix leaves 43 for the
             // status text.
-            notifyIcon.Text = tool_tip_prefix + MessageResource.APP_Status_Str_Dic[newStatus];
+            notifyIcon.Text = toolTipPrefix + MessageResource.APP_Status_Str_Dic[newStatus];
         }
 
         /// <summary>
@@ -267,7 +267,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
                 {
                     return;
                 }
-                var names = (tempStatus == AppStatus.Processing) ? busyIconNames : busy_backIconNames;
+                var names = (currentStatus == AppStatus.Processing) ? busyIconNames : busyBackIconNames;
                 // iconCounter runs past the last index and wraps here. For four frames the shown
                 // indexes go 1, 2, 3, 0, 1 and so on.
                 if (iconCounter >= names.Length)
