@@ -28,9 +28,9 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         public event SelectedPostProcessItemChangedEventHandler SelectedPostProcessItemChanged;
 
         Thread readThread;
-        object sync_workList_object = new object();
+        object workListLock = new object();
         /// <summary>
-        /// Set by Dispose to make SearchFile stop after the item it is currently adding.
+        /// Set by Dispose to make ReadWorkList stop after the item it is currently adding.
         /// </summary>
         Boolean stopReadFile = false;
 
@@ -65,8 +65,8 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             PostProcessListControlViewModel postViewModel = new PostProcessListControlViewModel();
             this.DataContext = postViewModel;
 
-            CommandBase.Instance.AddedWorkListEvent += this.AddedWorkListEvent;
-            CommandBase.Instance.RemovedWorkListEvent += this.RemovedWorkListEvent;
+            CommandBase.Instance.AddedWorkListEvent += this.Instance_AddedWorkListEvent;
+            CommandBase.Instance.RemovedWorkListEvent += this.Instance_RemovedWorkListEvent;
             CommandBase.Instance.StartPostProcessEvent += this.Instance_StartPostProcessEvent;
             CommandBase.Instance.EndPostProcessEvent += this.Instance_EndPostProcessEvent;
             CommandBase.Instance.ProgressChangeEvent += this.Instance_ProgressChangeEvent;
@@ -76,7 +76,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
 
             // The loader starts after the subscriptions, so a folder added meanwhile is in the
             // snapshot, in an event, or in both (then added once).
-            this.readThread = new Thread(SearchFile);
+            this.readThread = new Thread(ReadWorkList);
             this.readThread.Start();
         }
 
@@ -84,9 +84,9 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         /// Runs on a worker thread. The lock is held for the whole initial load, so list events
         /// arriving meanwhile wait until the existing work list has been queued to the dispatcher.
         /// </summary>
-        private void SearchFile()
+        private void ReadWorkList()
         {
-            lock (this.sync_workList_object)
+            lock (this.workListLock)
             {
                 foreach (TargetFolder target in CommandBase.Instance.GetWorkList())
                 {
@@ -147,9 +147,9 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             }
         }
 
-        private void AddedWorkListEvent(TargetFolder obj)
+        private void Instance_AddedWorkListEvent(TargetFolder obj)
         {
-            lock (this.sync_workList_object)
+            lock (this.workListLock)
             {
                 // Events arriving after Dispose are dropped instead of touching the list.
                 if (this.isDisposed)
@@ -158,9 +158,9 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             }
         }
 
-        private void RemovedWorkListEvent(TargetFolder obj)
+        private void Instance_RemovedWorkListEvent(TargetFolder obj)
         {
-            lock (this.sync_workList_object)
+            lock (this.workListLock)
             {
                 if (this.isDisposed)
                     return;
@@ -188,7 +188,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
 
         private void Instance_UpdateWorkListItemEvent(TargetFolder obj)
         {
-            lock (this.sync_workList_object)
+            lock (this.workListLock)
             {
                 if (this.isDisposed)
                     return;
@@ -221,7 +221,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
 
         private void Instance_StartPostProcessEvent(PostProcess obj)
         {
-            lock (this.sync_workList_object)
+            lock (this.workListLock)
             {
                 if (this.isDisposed)
                     return;
@@ -242,7 +242,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
 
         private void Instance_EndPostProcessEvent(PostProcess obj)
         {
-            lock (this.sync_workList_object)
+            lock (this.workListLock)
             {
                 if (this.isDisposed)
                     return;
@@ -277,7 +277,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
 
         private void Instance_ProgressChangeEvent(int key, decimal progress, string message)
         {
-            lock (this.sync_workList_object)
+            lock (this.workListLock)
             {
                 if (this.isDisposed)
                     return;
@@ -365,8 +365,8 @@ namespace Welbetor.LS.CVPP.CVPPWindow
                 }
             }
             this.isDisposed = true;
-            CommandBase.Instance.AddedWorkListEvent -= this.AddedWorkListEvent;
-            CommandBase.Instance.RemovedWorkListEvent -= this.RemovedWorkListEvent;
+            CommandBase.Instance.AddedWorkListEvent -= this.Instance_AddedWorkListEvent;
+            CommandBase.Instance.RemovedWorkListEvent -= this.Instance_RemovedWorkListEvent;
             CommandBase.Instance.StartPostProcessEvent -= this.Instance_StartPostProcessEvent;
             CommandBase.Instance.EndPostProcessEvent -= this.Instance_EndPostProcessEvent;
             CommandBase.Instance.ProgressChangeEvent -= this.Instance_ProgressChangeEvent;
