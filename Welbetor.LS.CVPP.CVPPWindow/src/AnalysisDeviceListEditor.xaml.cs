@@ -30,8 +30,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         /// </summary>
         public void Initialize()
         {
-            AnalysisDeviceListEditorViewModel viewmodel = new AnalysisDeviceListEditorViewModel();
-            this.DataContext = viewmodel;
+            this.DataContext = new AnalysisDeviceListEditorViewModel();
         }
 
         /// <summary>
@@ -40,7 +39,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         /// </summary>
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            (this.DataContext as AnalysisDeviceListEditorViewModel).Save();
+            this.ViewModel.Save();
             this.DialogResult = true;
         }
 
@@ -49,7 +48,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
             this.DialogResult = false;
         }
 
-        public static readonly ICommand Edit = (ICommand)new RoutedCommand("Edit", typeof(AnalysisDeviceListEditor));
+        public static readonly ICommand Edit = new RoutedCommand("Edit", typeof(AnalysisDeviceListEditor));
 
         private void Delete_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {

@@ -62,8 +62,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         /// </summary>
         public void Initialize()
         {
-            PostProcessListControlViewModel postViewModel = new PostProcessListControlViewModel();
-            this.DataContext = postViewModel;
+            this.DataContext = new PostProcessListControlViewModel();
 
             CommandBase.Instance.AddedWorkListEvent += this.Instance_AddedWorkListEvent;
             CommandBase.Instance.RemovedWorkListEvent += this.Instance_RemovedWorkListEvent;

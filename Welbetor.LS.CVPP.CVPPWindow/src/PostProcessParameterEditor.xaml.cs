@@ -154,7 +154,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         {
             // Marking the event handled when files are dragged keeps the TextBox's own drag
             // handling from refusing file drops.
-            e.Handled = (e.Data.GetData(DataFormats.FileDrop) != null) ? true : false;
+            e.Handled = e.Data.GetData(DataFormats.FileDrop) != null;
         }
 
         private void textBox_Drop(object sender, System.Windows.DragEventArgs e)

@@ -399,8 +399,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         {
             // Returns true when post-processing allows the software to exit. This result decides
             // the answer to WM_QUERYENDSESSION.
-            var result = CommandBase.Instance.TryExitPostProcess();
-            return result;
+            return CommandBase.Instance.TryExitPostProcess();
         }
 
         #endregion

@@ -578,7 +578,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
         {
             if (System.Threading.Thread.CurrentThread.IsBackground)
             {
-                return (bool)Application.Current.Dispatcher.Invoke(act);
+                return Application.Current.Dispatcher.Invoke(act);
             }
             else
                 return act.Invoke();
