@@ -16,16 +16,16 @@ namespace Welbetor.LS.CVPP.MeasurementIPCModel
             Dispose();
         }
 
-        private IpcServerChannel servChannle;
-        public IpcServerChannel ServChannle
+        private IpcServerChannel serverChannel;
+        public IpcServerChannel ServerChannel
         {
             get
             {
-                return servChannle;
+                return serverChannel;
             }
             set
             {
-                servChannle = value;
+                serverChannel = value;
             }
         }
 
@@ -63,16 +63,16 @@ namespace Welbetor.LS.CVPP.MeasurementIPCModel
                 properties.Add("name", name);
                 properties.Add("portName", name);
                 properties.Add("exclusiveAddressUse", false);
-                var BinaryServerFormatterSinkProvider = new BinaryServerFormatterSinkProvider();
-                BinaryServerFormatterSinkProvider.TypeFilterLevel = TypeFilterLevel.Low;
-                servChannle = new IpcServerChannel(properties, BinaryServerFormatterSinkProvider);
-                ChannelServices.RegisterChannel(servChannle, false);
+                var formatterProvider = new BinaryServerFormatterSinkProvider();
+                formatterProvider.TypeFilterLevel = TypeFilterLevel.Low;
+                serverChannel = new IpcServerChannel(properties, formatterProvider);
+                ChannelServices.RegisterChannel(serverChannel, false);
                 var type = refObject.GetType();
                 this.RefObject = refObject;
                 RemotingServices.Marshal(this.refObject, type.Name, type);
 
                 GC.KeepAlive(this.refObject);
-                GC.KeepAlive(servChannle);
+                GC.KeepAlive(serverChannel);
 
                 return true;
             }
@@ -87,10 +87,10 @@ namespace Welbetor.LS.CVPP.MeasurementIPCModel
         {
             try
             {
-                if (servChannle != null)
+                if (serverChannel != null)
                 {
-                    ChannelServices.UnregisterChannel(servChannle);
-                    servChannle = null;
+                    ChannelServices.UnregisterChannel(serverChannel);
+                    serverChannel = null;
                 }
             }
             catch (Exception)
