@@ -8,25 +8,25 @@ namespace Welbetor.LS.CVPP.MeasurementIPCModel
         {
             var retFlag = false;
             path = null;
-            using (var key = Registry.LocalMachine.OpenSubKey("SOFTWARE", false))
+            using (var softwareKey = Registry.LocalMachine.OpenSubKey("SOFTWARE", false))
             {
-                if (key != null)
+                if (softwareKey != null)
                 {
-                    using (var key1 = key.OpenSubKey(company, false))
+                    using (var companyKey = softwareKey.OpenSubKey(company, false))
                     {
-                        if (key1 != null)
+                        if (companyKey != null)
                         {
-                            using (var key2 = key1.OpenSubKey(software, false))
+                            using (var appKey = companyKey.OpenSubKey(software, false))
                             {
-                                if (key2 != null)
+                                if (appKey != null)
                                 {
-                                    retFlag = (int)key2.GetValue("IsInstalled", 0) > 0;
+                                    retFlag = (int)appKey.GetValue("IsInstalled", 0) > 0;
                                     if (retFlag)
                                     {
-                                        path = (string)key2.GetValue("Path", "");
+                                        path = (string)appKey.GetValue("Path", "");
                                     }
 
-                                    key2.Close();
+                                    appKey.Close();
                                 }
                                 else
                                 {
@@ -34,7 +34,7 @@ namespace Welbetor.LS.CVPP.MeasurementIPCModel
                                 }
                             }
 
-                            key1.Close();
+                            companyKey.Close();
                         }
                         else
                         {
@@ -42,7 +42,7 @@ namespace Welbetor.LS.CVPP.MeasurementIPCModel
                         }
                     }
 
-                    key.Close();
+                    softwareKey.Close();
                 }
                 else
                 {
