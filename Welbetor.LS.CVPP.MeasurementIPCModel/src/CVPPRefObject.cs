@@ -144,7 +144,6 @@ namespace Welbetor.LS.CVPP.MeasurementIPCModel
             changeDefaultPostProcessAction = null;
             changeSuspendModeAction = null;
             showPostProcessorWindowAction = null;
-            showPostProcessorWindowAction = null;
 
             checkAnalysisDevicesFunc = null;
             getAnalysisProtocolsFunc = null;
