@@ -431,9 +431,9 @@ namespace Welbetor.LS.ICT.AccessModel
                         return;
                     }
 
-                    string[] receviedData = ConsoleMessageUtil.SplitReceivedData(message);
+                    string[] receivedData = ConsoleMessageUtil.SplitReceivedData(message);
                     // Lines with a single field carry no type plus payload and are dropped.
-                    if (receviedData.Length <= 1)
+                    if (receivedData.Length <= 1)
                     {
                         return;
                     }
@@ -441,31 +441,31 @@ namespace Welbetor.LS.ICT.AccessModel
                     //---------------------------
                     // プログレス
                     //---------------------------
-                    if (receviedData[0] == MessageType.Progress && receviedData.Length>=4)
+                    if (receivedData[0] == MessageType.Progress && receivedData.Length>=4)
                     {
                         if (this.progressChangeAction != null)
                         {
-                            MessageLevelEnum? level = ConsoleMessageUtil.ToEnum<MessageLevelEnum>(receviedData[2]);
+                            MessageLevelEnum? level = ConsoleMessageUtil.ToEnum<MessageLevelEnum>(receivedData[2]);
                             if (level == null)
                             {
                                 level = MessageLevelEnum.Information;
                             }
                             // A non-numeric progress value throws here and the line is silently
                             // dropped by the catch below.
-                            this.progressChangeAction(decimal.Parse(receviedData[1]), level.Value, receviedData[3]);
+                            this.progressChangeAction(decimal.Parse(receivedData[1]), level.Value, receivedData[3]);
                         }
                     }
                     //---------------------------
                     // 処理完了
                     //---------------------------
-                    else if (receviedData[0] == MessageType.EndJob && receviedData.Length >= 3)
+                    else if (receivedData[0] == MessageType.EndJob && receivedData.Length >= 3)
                     {
                         if (this.endJobAction != null)
                         {
-                            EndJobStatusEnum? jobStatus = ConsoleMessageUtil.ToEnum<EndJobStatusEnum>(receviedData[1]);
+                            EndJobStatusEnum? jobStatus = ConsoleMessageUtil.ToEnum<EndJobStatusEnum>(receivedData[1]);
                             if (jobStatus != null)
                             {
-                                this.endJobAction(jobStatus.Value, receviedData[2]);
+                                this.endJobAction(jobStatus.Value, receivedData[2]);
                             }
 
                         }
@@ -473,17 +473,17 @@ namespace Welbetor.LS.ICT.AccessModel
                     //---------------------------
                     // メッセージ
                     //---------------------------
-                    else if (receviedData[0] == MessageType.Message && receviedData.Length >= 3)
+                    else if (receivedData[0] == MessageType.Message && receivedData.Length >= 3)
                     {
                         if (this.sendMessageAction != null)
                         {
 
-                            MessageLevelEnum? level = ConsoleMessageUtil.ToEnum<MessageLevelEnum>(receviedData[1]);
+                            MessageLevelEnum? level = ConsoleMessageUtil.ToEnum<MessageLevelEnum>(receivedData[1]);
                             if (level == null)
                             {
                                 level = MessageLevelEnum.Information;
                             }
-                            this.sendMessageAction(level.Value, receviedData[2]);
+                            this.sendMessageAction(level.Value, receivedData[2]);
                         }
                     }
                 }
