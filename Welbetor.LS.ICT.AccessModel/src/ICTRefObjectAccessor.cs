@@ -95,7 +95,7 @@ namespace Welbetor.LS.ICT.AccessModel
                 try
                 {
                     // With no cached object this gives Unknown, the same as on a failed call.
-                    return (PriorityEnum)(this.refObject == null ? 0 : this.refObject.Priority);
+                    return this.refObject == null ? PriorityEnum.Unknown : this.refObject.Priority;
                 }
                 catch
                 {
