@@ -45,11 +45,9 @@ namespace Welbetor.LS.ICT.AccessModel
 
         public static T? ToEnum<T>(string val) where T : struct 
         {
-            T? result;
             // Case-insensitive; an unknown name throws rather than returning null, so the null
             // checks in callers are never hit for that case.
-            result = (T?)Enum.Parse(typeof(T), val, true); 
-            return result;
+            return (T?)Enum.Parse(typeof(T), val, true);
         }
 
     }
