@@ -26,7 +26,7 @@ namespace Welbetor.LS.ICT.AccessModel
                 //リモートオブジェクトを取得します
                 //【ポイント】
                 //　クラスタイプを指定したGetObjectメソッドを使用しています
-                ClassRefObject refobj = (ClassRefObject)Activator.GetObject(refObjectType, uri); ;
+                ClassRefObject refobj = (ClassRefObject)Activator.GetObject(refObjectType, uri);
 
                 //オブジェクトの存在を実際に確認
                 int test = refobj.ConnectCheck;
