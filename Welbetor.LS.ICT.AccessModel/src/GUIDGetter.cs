@@ -11,8 +11,7 @@ namespace Welbetor.LS.ICT.AccessModel
     {
         public static string GetGUIDFromThisAssembly()
         {
-            Assembly asm = Assembly.GetExecutingAssembly();
-            return GetGUIDFromAssembly(asm);
+            return GetGUIDFromAssembly(Assembly.GetExecutingAssembly());
         }
 
         public static string GetGUIDFromAssembly(Assembly asm)
