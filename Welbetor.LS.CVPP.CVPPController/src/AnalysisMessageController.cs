@@ -120,11 +120,11 @@ namespace Welbetor.LS.CVPP.CVPPController
         /// </summary>
         private Dictionary<int, int> timeoutDict = new Dictionary<int, int>()
             {
-                { 2001,  3000 },
-                { 2003, 120000 },
-                { 3001,  30000 },
-                { 3005,  20000 },
-                { 4001,  20000 },
+                { MessageNumber.CheckAnalysisSoftMode, 3000 },
+                { MessageNumber.ChangeAnalysisSoftMode, 120000 },
+                { MessageNumber.GetAnalysisProtocols, 30000 },
+                { MessageNumber.GetQueueInformation, 20000 },
+                { MessageNumber.ExecuteAnalysis, 20000 },
             };
 
         /// <summary>
@@ -437,20 +437,20 @@ namespace Welbetor.LS.CVPP.CVPPController
                     AMessageResult msg = new AMessageResult(data, udpState);
                     switch (msg.MessageNumber)
                     {
-                        case 2002:
-                        case 2004:
-                        case 2006:
-                        case 3002:
-                        case 3004:
-                        case 4002:
-                        case 3006:
+                        case MessageNumber.Re_CheckAnalysisSoftMode:
+                        case MessageNumber.Re_ChangeAnalysisSoftMode:
+                        case MessageNumber.Notify_AnalysisSoftMode:
+                        case MessageNumber.Re_GetAnalysisProtocol:
+                        case MessageNumber.Notify_AnalysisProtocol:
+                        case MessageNumber.Re_ExecuteAnalysis:
+                        case MessageNumber.Re_GetQueueInformation:
                             if (mmanager.ContainsKey(msg.Serial))
                                 DevideAnalysisOfMessage(msg);
                             break;
-                        case 2008:
-                        case 3008:
-                        case 4004:
-                        case 4006:
+                        case MessageNumber.Notify_ReleasedAutoAnalysisMode:
+                        case MessageNumber.Notify_QueueInformation:
+                        case MessageNumber.Notify_AnalysisStatus:
+                        case MessageNumber.Notify_AnalysisProgress:
                             DevideAnalysisOfMessage(msg);
                             break;
                         default:
@@ -506,42 +506,42 @@ namespace Welbetor.LS.CVPP.CVPPController
             switch (amr.MessageNumber)
             {
                 #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.A_分析機能起動機能シーケンス._1
-                case 2002:
+                case MessageNumber.Re_CheckAnalysisSoftMode:
                     HandleResponse_CheckAnalysisSoftMode(amr);
                     break;
-                case 2004:
+                case MessageNumber.Re_ChangeAnalysisSoftMode:
                     HandleResponse_ChangeAnalysisSoftMode(amr);
                     break;
-                case 2006:
+                case MessageNumber.Notify_AnalysisSoftMode:
                     HandleNotification_ChangeAnalysisSoftMode(amr);
                     break;
-                case 2008:
+                case MessageNumber.Notify_ReleasedAutoAnalysisMode:
                     HandleNotification_ReleasedAnalysisSoftMode(amr);
                     break;
-                case 3002:
+                case MessageNumber.Re_GetAnalysisProtocol:
                     HandleResponse_GetAnalysisProtocol(amr);
                     break;
-                case 3004:
+                case MessageNumber.Notify_AnalysisProtocol:
                     HandleNotification_GetAnalysisProtocol(amr);
                     break;
                 #endregion 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.A_分析機能起動機能シーケンス._1
                 #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.C_分析機能実行機能シーケンス._1
-                case 4002:
+                case MessageNumber.Re_ExecuteAnalysis:
                     HandleResponse_ExecuteAnalysis(amr);
                     break;
-                case 3006:
+                case MessageNumber.Re_GetQueueInformation:
                     LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Reply of get information of analysis queue.");
                     HandleResponse_CheckAnalysisSoftMode(amr);
                     break;
 
-                case 3008:
+                case MessageNumber.Notify_QueueInformation:
                     LogAccessWrapper.WriteLogFile(Logger.Level.Info, NOTIFICATION, "Information of analysis queue.");
                     break;
 
-                case 4004:
+                case MessageNumber.Notify_AnalysisStatus:
                     HandleNotification_ChangeAnalysisStatus(amr);
                     break;
-                case 4006:
+                case MessageNumber.Notify_AnalysisProgress:
                     LogAccessWrapper.WriteLogFile(Logger.Level.Info, NOTIFICATION, $"The analysis progress changed.(LogonUser={amr.LogonUser}) Path={amr.IncidentValues[0]},Protocol={amr.IncidentValues[1]} ({amr.IncidentValues[2]}%)");
                     break;
                 #endregion 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.C_分析機能実行機能シーケンス._1

@@ -285,7 +285,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             {
                 // Message 2001 is used only as a reachability probe. A device and logon user count
                 // as present when the awaited result carries no exception, whatever else it holds.
-                AsyncAnalysisResult ar = analysisController.Send(x.Name, 2001, y.Name, 0);
+                AsyncAnalysisResult ar = analysisController.Send(x.Name, MessageNumber.CheckAnalysisSoftMode, y.Name, 0);
 
 
 
@@ -342,7 +342,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                         if (!ExistsAnalysisDevice(x, y)) continue;
 
 
-                        AsyncAnalysisResult ar = analysisController.Send(x.Name, 3001, y.Name, 0);
+                        AsyncAnalysisResult ar = analysisController.Send(x.Name, MessageNumber.GetAnalysisProtocols, y.Name, 0);
 
                         ar.Wait();
 

@@ -373,7 +373,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     AsyncAnalysisResult asyncAnalysisResult = null;
 
                     //現在の分析ソフトの実行モードを確認する
-                    asyncAnalysisResult = this.SendMessageToAnalysis.Invoke(analysisSoft.DeviceName, 2001, analysisSoft.LogonUserName, 0, new string[] { });
+                    asyncAnalysisResult = this.SendMessageToAnalysis.Invoke(analysisSoft.DeviceName, MessageNumber.CheckAnalysisSoftMode, analysisSoft.LogonUserName, 0, new string[] { });
                     asyncAnalysisResult.Wait();
 
                     AnalysisCommunicationResult result = asyncAnalysisResult.Result;
@@ -388,7 +388,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     else if (result.AttachedData[0][0] != "1")
                     {
                         //Remoteでなかったら Remoteに変更
-                        asyncAnalysisResult = this.SendMessageToAnalysis.Invoke(analysisSoft.DeviceName, 2003, analysisSoft.LogonUserName, 0, new string[] { });
+                        asyncAnalysisResult = this.SendMessageToAnalysis.Invoke(analysisSoft.DeviceName, MessageNumber.ChangeAnalysisSoftMode, analysisSoft.LogonUserName, 0, new string[] { });
                         asyncAnalysisResult.Wait();
                         result = asyncAnalysisResult.Result;
                         if (!result.Result)
@@ -404,7 +404,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     foreach (var sendAnalysisAction in group)
                     {
                         //ジョブ追加処理リクエスト
-                        asyncAnalysisResult = this.SendMessageToAnalysis.Invoke(sendAnalysisAction.AnalysisDeviceName, 4001, sendAnalysisAction.LogonUserName, 0, new string[] { sendAnalysisAction.MeasurementPath, sendAnalysisAction.ProtocolName });
+                        asyncAnalysisResult = this.SendMessageToAnalysis.Invoke(sendAnalysisAction.AnalysisDeviceName, MessageNumber.ExecuteAnalysis, sendAnalysisAction.LogonUserName, 0, new string[] { sendAnalysisAction.MeasurementPath, sendAnalysisAction.ProtocolName });
                         asyncAnalysisResult.Wait();
 
                         if(!asyncAnalysisResult.Result.Result)
