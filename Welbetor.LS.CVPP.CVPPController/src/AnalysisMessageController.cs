@@ -445,13 +445,13 @@ namespace Welbetor.LS.CVPP.CVPPController
                         case MessageNumber.Re_ExecuteAnalysis:
                         case MessageNumber.Re_GetQueueInformation:
                             if (mmanager.ContainsKey(msg.Serial))
-                                DevideAnalysisOfMessage(msg);
+                                DivideAnalysisOfMessage(msg);
                             break;
                         case MessageNumber.Notify_ReleasedAutoAnalysisMode:
                         case MessageNumber.Notify_QueueInformation:
                         case MessageNumber.Notify_AnalysisStatus:
                         case MessageNumber.Notify_AnalysisProgress:
-                            DevideAnalysisOfMessage(msg);
+                            DivideAnalysisOfMessage(msg);
                             break;
                         default:
                             #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.2.A_AnalysisIF通信制御IF._3.7_16
@@ -501,7 +501,7 @@ namespace Welbetor.LS.CVPP.CVPPController
         /// 情報値の種類ぎに分類するの処理を行います
         /// </summary>
         /// <param name="amr">分析Messageオブジェクト</param>
-        private void DevideAnalysisOfMessage(AMessageResult amr)
+        private void DivideAnalysisOfMessage(AMessageResult amr)
         {
             switch (amr.MessageNumber)
             {
@@ -614,7 +614,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                 #region 仕様：CVPP0040 D-2_基盤_遠隔通信制御機能 -> 2.2.3.A_処理コード機能シーケンス.A_分析機能起動機能シーケンス._8
                 case (int)AnalysisMessageData.NormalEnd:
                     MessageManager mm = mmanager[amr.Serial];
-                    mm.AddNoticationResponse(amr);
+                    mm.AddNotificationResponse(amr);
                     if (mm.CollectedAllNotification)
                         ReplyOK(mm.Serial, mm.IncidentValues);
                     else
@@ -685,7 +685,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                 case (int)AnalysisMessageData.NormalEnd:
                 case (int)AnalysisMessageData.WarnEnd:
                     MessageManager mm = mmanager[amr.Serial];
-                    mm.AddNoticationResponse(amr);
+                    mm.AddNotificationResponse(amr);
                     if (mm.CollectedAllNotification)
                     {
                         ReplyOK(mm.Serial, mm.IncidentValues);
@@ -1076,7 +1076,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             /// <summary>
             /// 通知情報値のリストに通知情報値の配列を追加する
             /// </summary>
-            public void AddNoticationResponse(AMessageResult amr)
+            public void AddNotificationResponse(AMessageResult amr)
             {
                 if (amr == null)
                     throw new ArgumentNullException("amr");

@@ -88,7 +88,7 @@ namespace Welbetor.LS.CVPP.CVPPController
         public void RemoveWorkItem(TargetFolder target)
         {
             this.model.RemoveWorkItem(target);
-            this.SaveWrokList(EnvironmentModel.WorkListFilePath);
+            this.SaveWorkList(EnvironmentModel.WorkListFilePath);
             CommandBase.Instance.RemovedWorkList(target);
         }
 
@@ -102,13 +102,13 @@ namespace Welbetor.LS.CVPP.CVPPController
                 this.model.RemoveWorkItem(target);
                 CommandBase.Instance.RemovedWorkList(target);
             }
-            this.SaveWrokList(EnvironmentModel.WorkListFilePath);
+            this.SaveWorkList(EnvironmentModel.WorkListFilePath);
         }
 
         public void UpdateWorkItemStatus(TargetFolder target)
         {
             this.model.UpdateWorkItem(target);
-            this.SaveWrokList(EnvironmentModel.WorkListFilePath);
+            this.SaveWorkList(EnvironmentModel.WorkListFilePath);
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     this.LogAccessWrapper.WriteLog(CVPPUtil.Logger.Level.WARN, "Failed Change Status", item.Path);
                 }
             }
-            this.SaveWrokList(EnvironmentModel.WorkListFilePath);
+            this.SaveWorkList(EnvironmentModel.WorkListFilePath);
         }
 
         public bool ContainsWorkList(string path)
@@ -365,7 +365,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             // Recorded before saving so the key is persisted and not reused by the next job.
             this.model.WorkList.LastUsingKey = key;
             this.model.AddWorkItem(target);
-            this.SaveWrokList(EnvironmentModel.WorkListFilePath);
+            this.SaveWorkList(EnvironmentModel.WorkListFilePath);
             CommandBase.Instance.AddedWorkList(target.Clone() as TargetFolder);
         }
 
@@ -385,7 +385,7 @@ namespace Welbetor.LS.CVPP.CVPPController
         /// <summary>
         /// A save failure is only logged, so the in-memory list can be ahead of the file on disk.
         /// </summary>
-        private void SaveWrokList(string path)
+        private void SaveWorkList(string path)
         {
             try
             {
