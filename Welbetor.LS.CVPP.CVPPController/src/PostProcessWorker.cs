@@ -1137,7 +1137,7 @@ namespace Welbetor.LS.CVPP.CVPPController
         /// フォルダの中のファイルを指定したフォルダにコピーする
         /// </summary>
         /// <param name="source">コピー元フォルダ</param>
-        /// <param name="dist">コピー先フォルダ</param>
+        /// <param name="dest">コピー先フォルダ</param>
         /// <param name="filter">ファイル名のフィルター</param>
         /// <param name="isRemove">Copy後Delete</param>
         /// <param name="setMessage">ログ出力先</param>
@@ -1145,7 +1145,7 @@ namespace Welbetor.LS.CVPP.CVPPController
         /// <param name="actionName">ログ出力アクション名</param>
         private void CopyDir(
             string source,
-            string dist,
+            string dest,
             string filter,
             bool isRemove,
             Action<LogLevelEnum, string, decimal, bool> setMessage,
@@ -1154,9 +1154,9 @@ namespace Welbetor.LS.CVPP.CVPPController
             )
         {
             //出力先確認
-            if (!Directory.Exists(dist))
+            if (!Directory.Exists(dest))
             {
-                Directory.CreateDirectory(dist);
+                Directory.CreateDirectory(dest);
             }
 
             //フォルダ内のファイルをコピー
@@ -1188,14 +1188,14 @@ namespace Welbetor.LS.CVPP.CVPPController
                 bool isActionNeed = true;
 
                 //出力先のファイル情報取得
-                string distFilePath = Path.Combine(dist, sourceFile.Name);
+                string destFilePath = Path.Combine(dest, sourceFile.Name);
 
-                if (File.Exists(distFilePath))
+                if (File.Exists(destFilePath))
                 {
-                    FileInfo distFileInfo = new FileInfo(distFilePath);
+                    FileInfo destFileInfo = new FileInfo(destFilePath);
 
                     //サイズと更新日時チェック
-                    isActionNeed = this.IsCopyFile(sourceFile, distFileInfo);
+                    isActionNeed = this.IsCopyFile(sourceFile, destFileInfo);
                 }
 
                 bool isRemoveFile = false;
@@ -1204,7 +1204,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                     // The progress step of one is added before the copy starts, so the displayed
                     // count includes the file in progress.
                     setMessage(LogLevelEnum.Information, sourceFile.Name, 1, true);
-                    isRemoveFile = this.CopyFile(sourceFile, distFilePath, 3, actionName, this.verifyFiles);
+                    isRemoveFile = this.CopyFile(sourceFile, destFilePath, 3, actionName, this.verifyFiles);
                 }
                 else
                 {
@@ -1250,9 +1250,9 @@ namespace Welbetor.LS.CVPP.CVPPController
                 }
 
                 string nextSource = sourceTempDir.FullName;
-                string nextDist = Path.Combine(dist, sourceTempDir.Name);
+                string nextDest = Path.Combine(dest, sourceTempDir.Name);
 
-                this.CopyDir(nextSource, nextDist, filter, isRemove, setMessage, ref isCancel, actionName);
+                this.CopyDir(nextSource, nextDest, filter, isRemove, setMessage, ref isCancel, actionName);
             }
 
             //コピー元のフォルダが空の場合は削除
@@ -1268,15 +1268,15 @@ namespace Welbetor.LS.CVPP.CVPPController
         /// ファイルのコピーの必要な情報か確認する
         /// </summary>
         /// <param name="source">コピー元</param>
-        /// <param name="dist">コピー先</param>
+        /// <param name="dest">コピー先</param>
         /// <returns>true = コピー必要、false = コピー不要</returns>
-        private bool IsCopyFile(FileInfo source, FileInfo dist)
+        private bool IsCopyFile(FileInfo source, FileInfo dest)
         {
             // A copy is skipped only when both the length and the last write time already match
             // the destination. An unchanged file left by an earlier interrupted run is therefore
             // not copied again.
-            bool _1 = source.Length == dist.Length;
-            bool _2 = source.LastWriteTime == dist.LastWriteTime;
+            bool _1 = source.Length == dest.Length;
+            bool _2 = source.LastWriteTime == dest.LastWriteTime;
 
             return !(_1 && _2);
         }
@@ -1285,12 +1285,12 @@ namespace Welbetor.LS.CVPP.CVPPController
         /// ファイルのコピー
         /// </summary>
         /// <param name="source">コピー元ファイル情報</param>
-        /// <param name="distPath">コピー先ファイルパス</param>
+        /// <param name="destPath">コピー先ファイルパス</param>
         /// <param name="retry">リトライ回数</param>
         /// <param name="actionName">アクション名</param>
         /// <param name="verifyFiles">ファイルの証明チェックを行う</param>
         /// <exception cref="Exception">コピー失敗時</exception>
-        private bool CopyFile(FileInfo source, string distPath, int retry, string actionName, bool verifyFiles)
+        private bool CopyFile(FileInfo source, string destPath, int retry, string actionName, bool verifyFiles)
         {
             int retryCount = 0;
             bool isActionComplete = false;
@@ -1309,20 +1309,20 @@ namespace Welbetor.LS.CVPP.CVPPController
             {
                 try
                 {
-                    FileInfo distFile = source.CopyTo(distPath, true);
+                    FileInfo destFile = source.CopyTo(destPath, true);
 
                     if (verifyFiles)
                     {
-                        var distHash = this.GetFileHash(distFile);
+                        var destHash = this.GetFileHash(destFile);
 
                         // GetFileHash always returns one entry, so this compares a single hash
                         // string per file.
-                        if (srcHash.Count == distHash.Count)
+                        if (srcHash.Count == destHash.Count)
                         {
                             bool isSameFile = true;
                             for (int hashIndex = 0; hashIndex < srcHash.Count; hashIndex++)
                             {
-                                if (srcHash[hashIndex] != distHash[hashIndex])
+                                if (srcHash[hashIndex] != destHash[hashIndex])
                                 {
                                     isSameFile = false;
                                     break;
@@ -1333,7 +1333,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                             {
                                 // Thrown inside the try, so a hash mismatch counts as one failed
                                 // attempt and the file is copied again.
-                                throw new Exception("Hash Error :" + distFile.FullName);
+                                throw new Exception("Hash Error :" + destFile.FullName);
                             }
                             else
                             {
@@ -1343,7 +1343,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                         }
                         else
                         {
-                            throw new Exception("Hash Error :" + distFile.FullName);
+                            throw new Exception("Hash Error :" + destFile.FullName);
                         }
                     }
                     else
