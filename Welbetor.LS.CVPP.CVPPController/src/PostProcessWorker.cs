@@ -707,13 +707,13 @@ namespace Welbetor.LS.CVPP.CVPPController
                 if (checkDiskSpace)
                 {
                     // A shortage throws, so the job is recorded as Error before any action runs.
-                    var uncResult = DiskChecker.IsWriteData(postProcess.InputPath, postProcess.OutputPath, diskMarginMB, DiskChecker.GetFolderMB);
+                    var diskResult = DiskChecker.IsWriteData(postProcess.InputPath, postProcess.OutputPath, diskMarginMB, DiskChecker.GetFolderMB);
 
-                    postProcess.AddLog(LogLevelEnum.Information, "Input data size ", uncResult.InputDataMB.ToString("0.00") + " MB");
-                    postProcess.AddLog(LogLevelEnum.Information, "Output disk space ", uncResult.FreeSpaceMB.ToString("0.00") + " MB");
-                    if (!uncResult.Result)
+                    postProcess.AddLog(LogLevelEnum.Information, "Input data size ", diskResult.InputDataMB.ToString("0.00") + " MB");
+                    postProcess.AddLog(LogLevelEnum.Information, "Output disk space ", diskResult.FreeSpaceMB.ToString("0.00") + " MB");
+                    if (!diskResult.Result)
                     {
-                        throw new IOException(MessageResource.Disk_Space_Is_Short + " " + uncResult.FreeSpaceMB.ToString("0.00") + " MB " + postProcess.OutputPath);
+                        throw new IOException(MessageResource.Disk_Space_Is_Short + " " + diskResult.FreeSpaceMB.ToString("0.00") + " MB " + postProcess.OutputPath);
                     }
                 }
 
@@ -855,12 +855,12 @@ namespace Welbetor.LS.CVPP.CVPPController
             {
                 // EndTime has been set on both the success and the error path. The file goes to a
                 // yyyyMMdd folder under a yyyyMMdd_HHmmss prefix plus the input folder name.
-                string y = postProcess.EndTime.Value.ToString("yyyyMMdd");
+                string dateFolder = postProcess.EndTime.Value.ToString("yyyyMMdd");
                 string timeStamp = postProcess.EndTime.Value.ToString("yyyyMMdd_HHmmss");
                 DirectoryInfo inputDir = new DirectoryInfo(postProcess.InputPath);
                 string extension = Path.GetExtension(PostProcess.File_Name);
                 string fileName = timeStamp + "_" + inputDir.Name + extension;
-                string filepath = Path.Combine(EnvironmentModel.LogFolderPath, Path.Combine(y, fileName));
+                string filepath = Path.Combine(EnvironmentModel.LogFolderPath, Path.Combine(dateFolder, fileName));
 
                 this.LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Save Post-Process(Log)", fileName);
 
@@ -1275,10 +1275,10 @@ namespace Welbetor.LS.CVPP.CVPPController
             // A copy is skipped only when both the length and the last write time already match
             // the destination. An unchanged file left by an earlier interrupted run is therefore
             // not copied again.
-            bool _1 = source.Length == dest.Length;
-            bool _2 = source.LastWriteTime == dest.LastWriteTime;
+            bool isSameLength = source.Length == dest.Length;
+            bool isSameWriteTime = source.LastWriteTime == dest.LastWriteTime;
 
-            return !(_1 && _2);
+            return !(isSameLength && isSameWriteTime);
         }
 
         /// <summary>
@@ -1381,11 +1381,11 @@ namespace Welbetor.LS.CVPP.CVPPController
         /// <param name="info">取得ファイル情報</param>
         private List<string> GetFileHash(FileInfo info)
         {
-            MD5CryptoServiceProvider sha = new MD5CryptoServiceProvider();
+            MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
             var hashList = new List<string>();
             using (FileStream file = info.OpenRead())
             {
-                byte[] hash = sha.ComputeHash(file);
+                byte[] hash = md5.ComputeHash(file);
                 hashList.Add(BitConverter.ToString(hash));
 
                 file.Close();
