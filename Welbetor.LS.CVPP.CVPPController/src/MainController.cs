@@ -278,14 +278,14 @@ namespace Welbetor.LS.CVPP.CVPPController
             return false;
         }
 
-        private bool ExistsAnalysisDevice(AnalysisDevice x, LogonUser y)
+        private bool ExistsAnalysisDevice(AnalysisDevice device, LogonUser logonUser)
         {
             bool isExists = false;
             try
             {
                 // Message 2001 is used only as a reachability probe. A device and logon user count
                 // as present when the awaited result carries no exception, whatever else it holds.
-                AsyncAnalysisResult ar = analysisController.Send(x.Name, MessageNumber.CheckAnalysisSoftMode, y.Name, 0);
+                AsyncAnalysisResult ar = analysisController.Send(device.Name, MessageNumber.CheckAnalysisSoftMode, logonUser.Name, 0);
 
 
 
@@ -332,17 +332,17 @@ namespace Welbetor.LS.CVPP.CVPPController
                 var modelDict = Model.AnalysisControlModel.ProtocolDict;
 
                 /// デバイスリスト回して順番に通信
-                foreach (var x in Model.ApplicationSetting.ConditionParameter.AnalysisDevices.DeviceList)
+                foreach (var device in Model.ApplicationSetting.ConditionParameter.AnalysisDevices.DeviceList)
                 {
-                    foreach (var y in x.LogonUserList)
+                    foreach (var logonUser in device.LogonUserList)
                     {
                         // Each device and logon user pair is probed before the protocol query. An
                         // unreachable pair is skipped and keeps whatever protocol entry it already
                         // had in the dictionary.
-                        if (!ExistsAnalysisDevice(x, y)) continue;
+                        if (!ExistsAnalysisDevice(device, logonUser)) continue;
 
 
-                        AsyncAnalysisResult ar = analysisController.Send(x.Name, MessageNumber.GetAnalysisProtocols, y.Name, 0);
+                        AsyncAnalysisResult ar = analysisController.Send(device.Name, MessageNumber.GetAnalysisProtocols, logonUser.Name, 0);
 
                         ar.Wait();
 
@@ -350,7 +350,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                         // rather than clearing it.
                         if (ar.Result.Result == false) continue;
 
-                        var analysis_software = new AnalysisSoftInfo(x.Name, y.Name);
+                        var analysis_software = new AnalysisSoftInfo(device.Name, logonUser.Name);
                         var protocols = ar.Result.AttachedData;
 
                         var protocolList = new List<AnalysisProtocolInfo>();
@@ -369,7 +369,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                             // HH:mm:ss" form. That lands in the outer catch and abandons every
                             // remaining device, not just this row. The invariant culture keeps the
                             // colon whatever the current culture's time separator is.
-                            protocolList.Add(new AnalysisProtocolInfo(item[0] /* プロトコル */, y.Name, DateTime.ParseExact(item[1], "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)));
+                            protocolList.Add(new AnalysisProtocolInfo(item[0] /* プロトコル */, logonUser.Name, DateTime.ParseExact(item[1], "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)));
                         }
 
                         /// 応答結果を格納
@@ -467,9 +467,9 @@ namespace Welbetor.LS.CVPP.CVPPController
                 // Each device is deep-copied so later edits to the caller's list cannot reach the
                 // live analysis model.
                 Model.AnalysisControlModel.AnalysisDevices.Clear();
-                foreach (var x in analysisDeviceList.DeviceList)
+                foreach (var device in analysisDeviceList.DeviceList)
                 {
-                    Model.AnalysisControlModel.AnalysisDevices.Add(x.DeepCopy());
+                    Model.AnalysisControlModel.AnalysisDevices.Add(device.DeepCopy());
                 }
             }
             catch (Exception e)
