@@ -61,17 +61,17 @@ namespace CVPostProcessor.Tests
 			ProcessExecution.Instance.LogAccessWrapper = Model.LogAccessWrapper;
 
 			Controller.SetModel(Model, IpcServer);
-			Controller.ReadDefaultPostParamter(Setting.JobControllerParameter.DefaultPostProcessPath);
+			Controller.ReadDefaultPostParameter(Setting.JobControllerParameter.DefaultPostProcessPath);
 
 			CommandBinder.SetCommand(startup);
 
 			// Only the WPF-bound ChangeDefaultPostProcess and ChangeSuspendMode stay unbound.
 			ClassRefObject refObject = RefObject = new CVPPRefObject()
 			{
-				addPostProcessDefaultAction = Controller.AdddPostProcess,
-				addPostProcessAction = Controller.AdddPostProcess,
-				addPostProcessEditFileAction = Controller.AdddPostProcess,
-				addPostProcessExAction = Controller.AdddPostProcess,
+				addPostProcessDefaultAction = Controller.AddPostProcess,
+				addPostProcessAction = Controller.AddPostProcess,
+				addPostProcessEditFileAction = Controller.AddPostProcess,
+				addPostProcessExAction = Controller.AddPostProcess,
 				suspendPostProcessAction = Controller.SuspendPostProcess,
 				resumePostProcessPostProcessAction = Controller.ResumePostProcess,
 				validateParameterAction = Controller.ValidateParameter,

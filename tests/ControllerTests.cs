@@ -131,8 +131,8 @@ namespace CVPostProcessor.Tests
 				Assert.Contains(MessageResource.Invalid_MeasurementData_Path, f.RefObject.AddPostProcess(noDetail).Message);
 				Assert.Contains(MessageResource.Select_Measurement_Data_Already_Registered, f.RefObject.AddPostProcess(input).Message);
 				Assert.Contains(MessageResource.Not_Exist_Post_Process_Parameter, f.RefObject.AddPostProcess(input, Path.Combine(f.Root, "none.ppp")).Message);
-				Assert.False(f.Controller.ReadDefaultPostParamter(Path.Combine(f.Root, "none.ppp")));
-				Assert.True(f.Controller.ReadDefaultPostParamter(""));
+				Assert.False(f.Controller.ReadDefaultPostParameter(Path.Combine(f.Root, "none.ppp")));
+				Assert.True(f.Controller.ReadDefaultPostParameter(""));
 				var refused = f.RefObject.AddPostProcess(f.CreateMeasurement(@"User1/Sched1/Plate3"));
 				Assert.False(refused.Result);
 				Assert.Equal(MessageResource.Non_Registration_Default_Post_Process, refused.Message);
@@ -347,7 +347,7 @@ namespace CVPostProcessor.Tests
 				{
 					Directory.CreateDirectory(Path.Combine(EnvironmentModel.LogFolderPath, day));
 				}
-				f.Controller.ChaeckPostProcessLogFolder(2);
+				f.Controller.CheckPostProcessLogFolder(2);
 				Assert.Equal(new[] { "20240102", "20240103" }, Directory.GetDirectories(EnvironmentModel.LogFolderPath).Select(Path.GetFileName).OrderBy(x => x));
 			}
 		}

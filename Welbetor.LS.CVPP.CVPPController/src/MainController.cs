@@ -96,7 +96,7 @@ namespace Welbetor.LS.CVPP.CVPPController
         /// This returns false and logs when the job controller throws. Its own message output is
         /// discarded here.
         /// </summary>
-        public bool ReadDefaultPostParamter(string path)
+        public bool ReadDefaultPostParameter(string path)
         {
             bool result = true;
 
@@ -169,7 +169,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             return jobController.GetWorkingPostProcessInfo();
         }
 
-        public void ChaeckPostProcessLogFolder(int maxCount)
+        public void CheckPostProcessLogFolder(int maxCount)
         {
             if (!Directory.Exists(EnvironmentModel.LogFolderPath))
             {
@@ -478,7 +478,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             }
         }
 
-        public ResultObj AdddPostProcess(string path)
+        public ResultObj AddPostProcess(string path)
         {
             ResultObj result = new ResultObj();
             try
@@ -513,7 +513,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             return result;
         }
 
-        public ResultObj AdddPostProcess(string dataPath, string postProcessPath)
+        public ResultObj AddPostProcess(string dataPath, string postProcessPath)
         {
             ResultObj result = new ResultObj();
             try
@@ -557,7 +557,7 @@ namespace Welbetor.LS.CVPP.CVPPController
         /// <param name="protocolNameList"></param>
         /// <returns></returns>
         [Obsolete("Welbetor.LS.CVPP.MeasurementIPCModel.CVPPParameterオブジェクトを引数にとるAddPostProcessメソッドを使用してください。", false)]
-        public ResultObj AdddPostProcess(string path, PostProcessAction actions, FileMode fileMode, string destination, List<string> protocolNameList)
+        public ResultObj AddPostProcess(string path, PostProcessAction actions, FileMode fileMode, string destination, List<string> protocolNameList)
         {
             ResultObj result = new ResultObj();
 
@@ -586,7 +586,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             return result;
         }
 
-        public ResultObj AdddPostProcess(CVPPParameter ppParam)
+        public ResultObj AddPostProcess(CVPPParameter ppParam)
         {
             ResultObj result = new ResultObj();
             try

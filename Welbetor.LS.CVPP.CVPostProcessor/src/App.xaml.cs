@@ -197,7 +197,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
                 startupModel.ApplicationModel.LogAccessWrapper.WriteLogFile(Logger.Level.Info, "Read Default Post-Process Paramter");
                 // A failed default post-process read clears the default and warns, but startup
                 // continues.
-                if (!startupModel.MainController.ReadDefaultPostParamter(appSetting.JobControllerParameter.DefaultPostProcessPath)) {
+                if (!startupModel.MainController.ReadDefaultPostParameter(appSetting.JobControllerParameter.DefaultPostProcessPath)) {
                     startupModel.MainController.ChangeDefaultPostProcess("");
                     MessageBox.Show(MessageResource.Read_Default_Post_Process_File_NG, VersionInfoCollector.AssemblyTitle, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
@@ -246,10 +246,10 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
             // Several entries point at overloads of the same controller methods. Their delegate
             // types pick the overload.
             ClassRefObject classRefObject = new CVPPRefObject() {
-                addPostProcessDefaultAction = startupModel.MainController.AdddPostProcess,
-                addPostProcessAction = startupModel.MainController.AdddPostProcess,
-                addPostProcessEditFileAction = startupModel.MainController.AdddPostProcess,
-                addPostProcessExAction = startupModel.MainController.AdddPostProcess,
+                addPostProcessDefaultAction = startupModel.MainController.AddPostProcess,
+                addPostProcessAction = startupModel.MainController.AddPostProcess,
+                addPostProcessEditFileAction = startupModel.MainController.AddPostProcess,
+                addPostProcessExAction = startupModel.MainController.AddPostProcess,
                 suspendPostProcessAction = startupModel.MainController.SuspendPostProcess,
                 resumePostProcessPostProcessAction = startupModel.MainController.ResumePostProcess,
                 validateParameterAction = startupModel.MainController.ValidateParameter,
@@ -322,7 +322,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
                 //   数が多いので、先にすませておく。
                 var setting = startupModel.ApplicationModel.ApplicationSetting;
                 if (setting != null) {
-                    startupModel.MainController.ChaeckPostProcessLogFolder(setting.SoftwareLogParameter.MaxPostProcessLogDateCount);
+                    startupModel.MainController.CheckPostProcessLogFolder(setting.SoftwareLogParameter.MaxPostProcessLogDateCount);
                 }
 
                 ExitApplication();
