@@ -638,9 +638,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             // Exit is refused while any analysis response is outstanding. The job controller is
             // asked only when nothing is waiting, and short-circuiting keeps its exit attempt from
             // running otherwise.
-            bool isWaitResponse = analysisController.IsWaitingResponse;
-
-            return !isWaitResponse && jobController.TryExitPostProcess();
+            return !analysisController.IsWaitingResponse && jobController.TryExitPostProcess();
         }
 
         [Obsolete("CVPPParameterオブジェクトを引数にとるValidateParameterメソッドを使用してください。", false)]
