@@ -55,7 +55,7 @@ namespace CVPostProcessor.Tests
 			EnvironmentModel.CorrectedMeasurementDataFolder = Path.Combine(Root, "Corrected");
 			var condition = Setting.ConditionParameter;
 			Controller.UpdateConditionParameter(ref condition);
-			EnvironmentModel.ConditionParamter = condition;
+			EnvironmentModel.ConditionParameter = condition;
 			Model.LogAccessWrapper.InitializeLogAccessWrapper(Setting.SoftwareLogParameter);
 			CommandBase.Instance.LogAccessWrapper = Model.LogAccessWrapper;
 			ProcessExecution.Instance.LogAccessWrapper = Model.LogAccessWrapper;

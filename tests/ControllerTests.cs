@@ -157,7 +157,7 @@ namespace CVPostProcessor.Tests
 				f.Model.AnalysisControlModel.ProtocolDict[new AnalysisSoftInfo("Device1", "user1")] =
 					new List<AnalysisProtocolInfo>() { new AnalysisProtocolInfo("Protocol1", "user1", DateTime.Now) };
 				File.WriteAllText(Path.Combine(f.Root, "file.txt"), "");
-				EnvironmentModel.ConditionParamter.ValidCorrectImage = rule != "toolNotInstalled";
+				EnvironmentModel.ConditionParameter.ValidCorrectImage = rule != "toolNotInstalled";
 				var p = new CVPPParameter()
 				{
 					DestinationPath = Path.Combine(f.Root, rule == "destination" ? "file.txt/sub" : "dest"),

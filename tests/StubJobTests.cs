@@ -203,7 +203,7 @@ namespace CVPostProcessor.Tests
 				typeof(ICTAccessor).GetMethod("CheckInstall", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ICTAccessor.Instance, null);
 				using (var f = new ControllerFixture())
 				{
-					Assert.True(EnvironmentModel.ConditionParamter.ValidCorrectImage);
+					Assert.True(EnvironmentModel.ConditionParameter.ValidCorrectImage);
 					var parameter = PostProcessParameter.GetDefaultValue();
 					parameter.DoCorrectImage = true;
 					parameter.MoveSetting.DestFolder = Path.Combine(f.Root, "out");

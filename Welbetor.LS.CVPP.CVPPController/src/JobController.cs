@@ -385,7 +385,7 @@ namespace Welbetor.LS.CVPP.CVPPController
                 return new ResultObj() { Result = false, Message = MessageResource.File_Operation_Is_Not_Set };
             }
 
-            if (doCorrect && !EnvironmentModel.ConditionParamter.ValidCorrectImage)
+            if (doCorrect && !EnvironmentModel.ConditionParameter.ValidCorrectImage)
             {
                 return new ResultObj() { Result = false, Message = MessageResource.Correction_Tool_Is_Not_Installed };
             }

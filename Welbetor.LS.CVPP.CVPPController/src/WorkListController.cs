@@ -393,7 +393,7 @@ namespace Welbetor.LS.CVPP.CVPPController
             }
             catch (Exception ex)
             {
-                this.LogAccessWrapper.WriteLog(MessageResource.Failed_Save_Wrok_List, ex);
+                this.LogAccessWrapper.WriteLog(MessageResource.Failed_Save_Work_List, ex);
             }
         }
     }

@@ -330,7 +330,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
 
         private void AbortButton_Click(object sender, RoutedEventArgs e)
         {
-            CommandBase.Instance.AbortWokingJob();
+            CommandBase.Instance.AbortWorkingJob();
         }
 
         private void ResetButton_Click(object sender, RoutedEventArgs e)
@@ -479,7 +479,7 @@ namespace Welbetor.LS.CVPP.CVPPWindow
 
         private void AbortWorkingItemMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            CommandBase.Instance.AbortWokingJob();
+            CommandBase.Instance.AbortWorkingJob();
         }
 
         private void ResetStatusMenuItem_Click(object sender, RoutedEventArgs e)

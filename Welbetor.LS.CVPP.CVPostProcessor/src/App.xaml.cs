@@ -121,7 +121,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
             // The controller gets the parameter by ref and may replace it. EnvironmentModel must
             // receive the updated instance, since the instrument-control link reads it.
             startupModel.MainController.UpdateConditionParameter(ref conditionParam);
-            EnvironmentModel.ConditionParamter = conditionParam;
+            EnvironmentModel.ConditionParameter = conditionParam;
 
             try {
                 //--テンプレートパラメータがなければ、ダミーデータをインストールフォルダからコピーする
@@ -220,7 +220,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
                 // text as errorMsg.
                 result = StartupIPCServer();
                 if (!result) {
-                    throw new Exception(MessageResource.ICP_Server_Startup_Error);
+                    throw new Exception(MessageResource.IPC_Server_Startup_Error);
                 }
                 // The balloon tip is requested with a 1000 ms timeout.
                 if (startupModel.MainController.GetErrorOrAbortJob().Count > 0) {

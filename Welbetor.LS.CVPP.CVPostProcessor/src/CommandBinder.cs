@@ -42,7 +42,7 @@ namespace Welbetor.LS.CVPP.CVPostProcessor {
             command.ExitCheckPostProcessThreadReceiver = controller.ExitCheckPostProcess;
             command.TerminateInWorkReceiver = controller.TerminateInWork;
             command.TryExitPostProcessReceiver = controller.TryExitPostProcess;
-            command.AbortWokingJobReceiver = controller.AbortWorkItems;
+            command.AbortWorkingJobReceiver = controller.AbortWorkItems;
         }
     }
 }

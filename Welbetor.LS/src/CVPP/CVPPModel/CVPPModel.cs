@@ -495,7 +495,7 @@ namespace Welbetor.LS.CVPP.CVPPModel {
         #endregion
 
         #region プロパティ
-        public static ConditionParameter ConditionParamter { get; set; }
+        public static ConditionParameter ConditionParameter { get; set; }
         public static char DSC { get { return Path.DirectorySeparatorChar; } }
         #endregion
 
@@ -521,7 +521,7 @@ namespace Welbetor.LS.CVPP.CVPPModel
         public static string APP_Startup_Error { get { return "Failed to start application."; } }
 
         public static string Failed_Copy_Template_File { get { return "Failed to copy template file."; } }
-        public static string ICP_Server_Startup_Error { get { return "Failed startup IPC server."; } }
+        public static string IPC_Server_Startup_Error { get { return "Failed startup IPC server."; } }
 
         public static string Create_Log_File_NG { get { return "Failed to create a log file."; } }
 
@@ -551,7 +551,7 @@ namespace Welbetor.LS.CVPP.CVPPModel
 
         public static string Read_Default_Post_Process_File_NG { get { return "Failed to load a default post-process file." + Environment.NewLine + "Reset default post-process."; } }
 
-        public static string Failed_Save_Wrok_List { get { return "Failed to save a work list file."; } }
+        public static string Failed_Save_Work_List { get { return "Failed to save a work list file."; } }
 
         public static string Success { get { return "Succeeded"; } }
 
@@ -625,7 +625,7 @@ namespace Welbetor.LS.CVPP.CVPPModel
         public static string Overwrite_Output_File { get { return "There is a file which has a same name. Are you sure you want to overwrite it ?"; } }
 
         public static string Start_Post_Process_Engine { get { return "Start Post Process Engine"; } }
-        public static string Stoped_Post_Process_Engine { get { return "Stoped Post Process Engine"; } }
+        public static string Stopped_Post_Process_Engine { get { return "Stoped Post Process Engine"; } }
 
         public static string FailedToOpenDirectory { get { return "Failed to open Directory."; } }
 

@@ -77,16 +77,16 @@ namespace Welbetor.LS.CVPP.CVPPModel
         /// <summary>
         /// 作業リーダを閉じるイベントを宣言します。
         /// </summary>
-        public Action AbortWokingJobReceiver = () => { };
+        public Action AbortWorkingJobReceiver = () => { };
 
         /// <summary>
         /// 作業リーダを閉じます。
         /// </summary>
-        public void AbortWokingJob()
+        public void AbortWorkingJob()
         {
             // This runs synchronously on the caller's thread.
             this.LogAccessWrapper.WriteLogFile(Logger.Level.TRACE, "Command::AbortWokingJob::");
-            this.AbortWokingJobReceiver();
+            this.AbortWorkingJobReceiver();
         }
     }
 }
