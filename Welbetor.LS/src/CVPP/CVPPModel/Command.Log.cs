@@ -27,7 +27,7 @@ namespace Welbetor.LS.CVPP.CVPPModel
                 }), log);
         }
 
-        public event Action<string> AddPostProcessLogEvent = (log) => { };
+        public event Action<string> AddPostProcessLogEvent = (path) => { };
         public void AddPostProcessLog(string path)
         {
             // This path is not written to the trace file, which keeps logging from recursing into

@@ -62,7 +62,7 @@ namespace Welbetor.LS.CVPP.CVPPModel
         /// <summary>
         /// サスペンドモードの変更のイベントを宣言します。
         /// </summary>
-        public event Action<SuspendMode> ChangeSuspendModeEvent = (path) => { };
+        public event Action<SuspendMode> ChangeSuspendModeEvent = (mode) => { };
 
         /// <summary>
         /// サスペンドモードが変更されたことを通知します。

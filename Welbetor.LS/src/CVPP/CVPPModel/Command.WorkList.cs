@@ -35,7 +35,7 @@ namespace Welbetor.LS.CVPP.CVPPModel
         /// <summary>
         /// 作業リストに追加されたことを通知するイベントを宣言します。
         /// </summary>
-        public event Action<TargetFolder> AddedWorkListEvent = (path) => { };
+        public event Action<TargetFolder> AddedWorkListEvent = (target) => { };
 
         /// <summary>
         /// 作業リストに追加されたことを通知します。
@@ -58,7 +58,7 @@ namespace Welbetor.LS.CVPP.CVPPModel
         /// <summary>
         /// 作業リストから削除されたことを通知するイベントを宣言します。
         /// </summary>
-        public event Action<TargetFolder> RemovedWorkListEvent = (path) => { };
+        public event Action<TargetFolder> RemovedWorkListEvent = (target) => { };
 
         /// <summary>
         /// 作業リストから削除されたことを通知します。
@@ -80,7 +80,7 @@ namespace Welbetor.LS.CVPP.CVPPModel
         /// <summary>
         /// 作業リスト項目を更新したことを通知するイベントを宣言します。
         /// </summary>
-        public event Action<TargetFolder> UpdateWorkListItemEvent = (path) => { };
+        public event Action<TargetFolder> UpdateWorkListItemEvent = (target) => { };
 
         /// <summary>
         /// 作業リスト項目を更新したことを通知します。

@@ -31,7 +31,7 @@ namespace Welbetor.LS.CVPP.CVPPModel
         /// <summary>
         /// 後処理開始のイベントを宣言します。
         /// </summary>
-        public event Action<PostProcess> StartPostProcessEvent = (path) => { };
+        public event Action<PostProcess> StartPostProcessEvent = (postProcess) => { };
 
         /// <summary>
         /// 後処理開始を通知します。
@@ -51,7 +51,7 @@ namespace Welbetor.LS.CVPP.CVPPModel
         /// <summary>
         /// 後処理終了のイベントを宣言します。
         /// </summary>
-        public event Action<PostProcess> EndPostProcessEvent = (path) => { };
+        public event Action<PostProcess> EndPostProcessEvent = (postProcess) => { };
 
         /// <summary>
         /// 後処理終了を通知します。
