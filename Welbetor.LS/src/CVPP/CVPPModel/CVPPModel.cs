@@ -9,7 +9,6 @@ using System.Net;
 using System.Net.Sockets;
 using Welbetor.LS.BTS.Schema;
 using Welbetor.LS.CVPP.CVPPSchema;
-using settings = Welbetor.LS.CVPP.CVPPModel;
 using Welbetor.LS.CVPP.CVPPUtil;
 
 namespace Welbetor.LS.CVPP.CVPPModel {

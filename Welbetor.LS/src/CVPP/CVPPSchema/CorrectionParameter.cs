@@ -1,5 +1,3 @@
-using settings = Welbetor.LS.CVPP.CVPPModel;
-
 namespace Welbetor.LS.CVPP.CVPPSchema
 {
     public enum CorrectImageModeEnum
