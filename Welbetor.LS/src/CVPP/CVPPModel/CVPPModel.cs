@@ -89,7 +89,7 @@ namespace Welbetor.LS.CVPP.CVPPModel {
         /// </summary>
         public object Clone() {
 
-            var result = new AMessageResult {
+            return new AMessageResult {
                 Data = this.Data,
                 LogonUser = this.LogonUser,
                 MessageNumber = this.MessageNumber,
@@ -100,8 +100,6 @@ namespace Welbetor.LS.CVPP.CVPPModel {
                 Serial = this.Serial,
                 IncidentValues = this.IncidentValues
             };
-
-            return result;
         }
         #endregion コンストラクタ
     }
