@@ -86,7 +86,7 @@ namespace Welbetor.LS.CVPP.CVPPController
         private SerialNumber serialNumber = new SerialNumber(MAX_SERIALNUMBER, 0, new Random().Next(MAX_SERIALNUMBER >> 1));
 
         /// <summary>
-        /// 開始フラグ
+        /// 停止フラグ
         /// </summary>
         private volatile bool stopFlag = true;
 
